@@ -1,0 +1,31 @@
+using BayatGames.SaveGameFree;
+using DG.Tweening;
+using UnityEngine;
+
+
+public class Init_Controller : MonoBehaviour
+{
+
+    private void Awake()
+    {
+        if (!PlayerPrefs.HasKey("invitation"))
+        {
+            PlayerPrefs.SetInt("invitation", 1);
+        }
+        else
+        {
+            GlobalVariables.invitation = GlobalVariables.GetBool("invitation");
+        }
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+        TweenCallback f = () =>
+        {
+            SELNONO_ScenesLoader.Instance.Load_Scene("MainMenu", false);
+        };
+
+        DOVirtual.DelayedCall(3, f, true);
+    }
+}
