@@ -40,7 +40,7 @@ public class BonusHP : MonoBehaviour {
         }
         else
         {
-            if (SingleGameController.instance.use_helmet_with_gold_bonus)
+            if (SingleGameController_1.instance.use_helmet_with_gold_bonus)
             {
                 GetComponent<SpriteRenderer>().sprite = golden_apple_spr;
             }
@@ -73,7 +73,7 @@ public class BonusHP : MonoBehaviour {
 
 
 
-            if(SingleGameController.instance.use_helmet_with_gold_bonus)
+            if(SingleGameController_1.instance.use_helmet_with_gold_bonus)
             {
                 GameInventoryPanel.instance.AddCoins(10);
 

@@ -74,7 +74,7 @@ public class EnemySpearmanAiming : MonoBehaviour
 
     void Start()
     {
-        target = SingleGameController.instance.player.transform;
+        target = SingleGameController_1.instance.player.transform;
         angle = 0;
         
         StartShooting();
@@ -82,7 +82,7 @@ public class EnemySpearmanAiming : MonoBehaviour
     
     void StartShooting()
     {
-        if (SingleGameController.instance.isPlayerDead || is_Dead || is_frozen)
+        if (SingleGameController_1.instance.isPlayerDead || is_Dead || is_frozen)
         {
             return;
         }

@@ -1,4 +1,3 @@
-using BayatGames.SaveGameFree;
 using DG.Tweening;
 using UnityEngine;
 

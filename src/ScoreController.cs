@@ -152,7 +152,7 @@ public class ScoreController : MonoBehaviour
     public RectTransform rewarted_button;
     public RectTransform Rewarted_button_20_coins;
 
-    bool coins_less_20;
+    public bool coins_less_20;
 
     void ShowRewartedButton()
     {
@@ -191,7 +191,7 @@ public class ScoreController : MonoBehaviour
     }
 
 
-    void DoubleMoney()
+    public void DoubleMoney()
     {
         rewarted_button.DOScale(1, 0.5f).SetEase(Ease.OutBounce).OnComplete(() =>
         {
@@ -201,7 +201,7 @@ public class ScoreController : MonoBehaviour
         });
     }
 
-    void HideRewardedButton()
+    public void HideRewardedButton()
     {
         Rewarted_button_20_coins.DOScale(1, 0.5f).SetEase(Ease.OutBounce).OnComplete(() =>
         {

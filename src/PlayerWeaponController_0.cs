@@ -2,7 +2,7 @@ using UnityEngine;
 
 using UnityEngine.EventSystems;
 
-public class PlayerWeaponController : MonoBehaviour {
+public class PlayerWeaponController_0 : MonoBehaviour {
 
 	public AudioClip[] launching_arrow_sound;
 
@@ -12,7 +12,7 @@ public class PlayerWeaponController : MonoBehaviour {
 	private Vector2 pos1;
 	private Vector2 pos2;
 
-	private PlayerAimingSpear player_aiming_spear;
+	private PlayerAimingSpear_0 player_aiming_spear;
 
 	private bool first_weapon_was_saved = false;
 
@@ -46,7 +46,7 @@ public class PlayerWeaponController : MonoBehaviour {
 
 	void Start () {
 
-		player_aiming_spear = GetComponent<PlayerAimingSpear> ();
+		player_aiming_spear = GetComponent<PlayerAimingSpear_0> ();
 		player_aiming_spear.Init ();
 
 	}
