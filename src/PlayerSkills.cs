@@ -89,6 +89,8 @@ public class PlayerSkills : MonoBehaviour
 
             if (PlayerInventory.current_protective_skill == 5)
             {
+                flying_shield.MakeReflecting();
+
                 flying_shield_icon.sprite = flying_shield_reflecting_sprite;
             }            
         }
