@@ -57,8 +57,8 @@ public class Tutorial : MonoBehaviour
     public Text tutorial_text;
     public Text enemy_text;
     /// <summary>
-    /// Counts misses. PlayerHitEnemy sets it to 10, so the next two misses are silent and later
-    /// ones show the escalating lines.
+    /// Counts misses. PlayerHitEnemy sets it to 10, so the next miss is silent and later ones
+    /// show the escalating lines.
     /// </summary>
     int message_id = 0;
 
@@ -357,8 +357,8 @@ public class Tutorial : MonoBehaviour
         if (is_player_learn_to_shoot == false || tutorial_completed == true)
             return;
 
-        // Trace: misses 0–9 each show a random line; at 10 and 11 nothing is shown; from 12 on a
-        // line is shown again, using the count after the increment.
+        // Trace: misses 0–9 each show a random line; at 10 nothing is shown; from 11 on a line is
+        // shown again, using the count after the increment (11 shows the line for 12).
         if(message_id < 10)
             ShowRandomeMessage();
 
@@ -373,8 +373,8 @@ public class Tutorial : MonoBehaviour
     {
         player_missed_timer = 1;
 
-        // Random.Range with int arguments excludes the upper bound, so r is 0, 1 or 2.
-        int r = Random.Range(0, 3);
+        // Random.Range with int arguments excludes the upper bound, so r is 0 to 3.
+        int r = Random.Range(0, 4);
         if (r == 0)
         {
             enemy_text.text = "You missed!";

@@ -12,19 +12,22 @@ public class TutorialTests : GameTest
     Tutorial tutorial;
     GameObject player;
     // The demo's press and last drag point, relative to the player (hand base at the player's x).
-    static readonly Vector2 press = new Vector2(2, 1), aim = new Vector2(-5, -1), weak = new Vector2(1, 1);
+    static readonly Vector2 press = new Vector2(2, 1), aim = new Vector2(-5, -1), weak = new Vector2(0.5f, 1);
 
-    // The launch, the main menu, then the menu's request for a game; the Tutorial scene is built when it loads.
+    // The launch and the main menu (once), then a request for a game; the Tutorial scene is built when it loads.
     void StartTutorial(string game, float screen_width = 1920)
     {
-        Scenes.Launch(data_path);
-        Host.Run(3.1f);
-        Screen.width = (int)screen_width;
-        SceneManager.sceneLoaded += (scene, mode) =>
+        if (!SELNONO_ScenesLoader.Instance)
         {
-            if (scene.name == "Tutorial")
-                BuildTutorial();
-        };
+            Scenes.Launch(data_path);
+            Host.Run(3.1f);
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (scene.name == "Tutorial")
+                    BuildTutorial();
+            };
+        }
+        Screen.width = (int)screen_width;
         SELNONO_ScenesLoader.Instance.Load_Scene(game, false);
         Host.Frame();
         Host.Frame();
@@ -236,5 +239,120 @@ public class TutorialTests : GameTest
         SELNONO_ScenesLoader.Instance.Load_Scene("TwoPlayers", false);
         Host.Frame();
         Assert.Equal("TwoPlayers", SceneManager.GetActiveScene().name);
+    }
+
+    static void Near(Vector2 expected, Vector3 actual)
+    {
+        Assert.True(Vector2.Distance(expected, actual) < 1e-3f, expected + " != " + actual);
+    }
+
+    [Fact]
+    public void Start_places_the_hand_and_the_enemy_for_the_screen_shape()
+    {
+        // 4:3, then up to 1.534 (a shorter last drag step), each asked for again; wide is in the job's test.
+        foreach (var (width, hand_x, last_y) in new[] { (1440, -13f, -10.74f), (1620, -9f, -10.44f) })
+        {
+            StartTutorial("level1", width);
+            Near(new Vector2(17, -9.74f), tutorial.enemy_instance.transform.position);
+            Host.Run(1.3f);
+            Near(new Vector2(hand_x, -8.74f), tutorial.hand.transform.position);
+            Host.Run(2.8f);
+            Near(new Vector2(hand_x - 7, last_y), tutorial.hand.transform.position);
+        }
+    }
+
+    [Fact]
+    public void A_press_takes_over_only_after_the_first_kill_and_idling_brings_the_demo_back()
+    {
+        StartTutorial("level1");
+        Shoot(press, aim);
+        Assert.Empty(Flying());
+        Assert.True(tutorial.hand.activeSelf);
+        Host.Run(4.4f);
+        RunWhileFlying();
+        Assert.True(tutorial.is_player_can_touch_screen);
+
+        // The enemy died: a press hides the hand and spawns a new one at once.
+        GameObject dead = tutorial.enemy_instance;
+        Vector2 screen = Camera.main.WorldToScreenPoint(player.transform.position);
+        Host.Mouse(0, TouchPhase.Began, screen);
+        Host.Frame();
+        Host.Mouse(0, TouchPhase.Ended, screen);
+        Host.Frame();
+        Assert.False(tutorial.hand.activeSelf);
+        Assert.True(dead == null);
+        GameObject enemy = tutorial.enemy_instance;
+        Assert.False(enemy.GetComponent<E_hp>().isDead);
+
+        // Five seconds without a press: the demo runs again and shoots; a press removes its arrow.
+        Host.Run(4.9f);
+        Assert.False(tutorial.hand.activeSelf);
+        Host.Run(0.2f);
+        Assert.True(tutorial.hand.activeSelf);
+        Host.Run(4.3f);
+        Assert.Single(Flying());
+        Host.Mouse(0, TouchPhase.Began, screen);
+        Host.Frame();
+        Assert.Empty(Flying());
+        Assert.False(tutorial.hand.activeSelf);
+        Assert.Same(enemy, tutorial.enemy_instance);
+        Host.Mouse(0, TouchPhase.Ended, screen);
+        Host.Frame();
+    }
+
+    string Miss()
+    {
+        Shoot(press, weak);
+        RunWhileFlying();
+        return tutorial.enemy_text.text;
+    }
+
+    [Fact]
+    public void Hits_and_misses_show_their_lines()
+    {
+        string[] random_lines = { "You missed!", "Try again!", "Almost hit!", "I'm still here!" };
+        StartTutorial("level1");
+        Host.Run(4.4f);
+        RunWhileFlying();
+
+        // The taking-over shot falls short: a random taunt, hidden a second later.
+        Assert.Contains(Miss(), random_lines);
+        Host.Run(1.1f);
+        Assert.Equal("", tutorial.enemy_text.text);
+
+        tutorial.enemy_instance.GetComponent<E_hp>().hp = 5;
+        Shoot(press, aim);
+        RunWhileFlying();
+        Assert.Equal("Finish him!", tutorial.tutorial_text.text);
+        Assert.False(tutorial.enemy_instance.GetComponent<E_hp>().isDead);
+
+        // After a hit a miss is silent, then the fixed lines; a miss within a second of a taunt is dropped.
+        Assert.Equal("", Miss());
+        Shoot(press, weak);
+        Host.Run(0.2f);
+        Assert.Equal("DO IT!", Miss());
+        Host.Run(1.1f);
+        Assert.Equal("", tutorial.enemy_text.text);
+        foreach (string line in new[] { "COME ON!", "KIll ME!", "I AM HERE!" })
+        {
+            Assert.Equal(line, Miss());
+            Host.Run(1.1f);
+        }
+        Assert.Contains(Miss(), random_lines);
+        Assert.Equal("level1", GlobalVariables.next_scene_after_tutorial);
+        Assert.Equal(0, PlayerPrefs.GetInt("tutorial_is_completed"));
+    }
+
+    [Fact]
+    public void Skip_reports_and_completes_the_tutorial_into_the_game_asked_for()
+    {
+        StartTutorial("TwoPlayers");
+        Assert.Equal("Tutorial", SceneManager.GetActiveScene().name);
+        tutorial.Skip();
+        Host.Frame();
+        Assert.Contains("event Tutorial/Click/Skip/1", Tracker.Events);
+        Assert.Equal("TwoPlayers", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, PlayerPrefs.GetInt("tutorial_is_completed"));
+        Assert.True(GlobalVariables.tutorial_is_completed);
     }
 }
