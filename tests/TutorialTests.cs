@@ -11,11 +11,12 @@ public class TutorialTests : GameTest
 {
     Tutorial tutorial;
     GameObject player;
-    // The demo's press and last drag point, relative to the player (hand base at the player's x).
+    // The demo's press and last drag point, relative to the player (hand base at the player's x), and
+    // a short drag whose arrow falls short.
     static readonly Vector2 press = new Vector2(2, 1), aim = new Vector2(-5, -1), weak = new Vector2(0.5f, 1);
 
     // The launch and the main menu (once), then a request for a game; the Tutorial scene is built when it loads.
-    void StartTutorial(string game, float screen_width = 1920)
+    void StartTutorial(string game, int screen_width = 1920)
     {
         if (!SELNONO_ScenesLoader.Instance)
         {
@@ -27,7 +28,7 @@ public class TutorialTests : GameTest
                     BuildTutorial();
             };
         }
-        Screen.width = (int)screen_width;
+        Screen.width = screen_width;
         SELNONO_ScenesLoader.Instance.Load_Scene(game, false);
         Host.Frame();
         Host.Frame();
@@ -152,7 +153,8 @@ public class TutorialTests : GameTest
         archer.R_arm_part.GetComponent<HingeJoint2D>().enabled = false;
         Body(archer.R_arm_part.gameObject);
         archer.R_arm_spr_rnd = archer.R_arm_part.GetComponent<SpriteRenderer>();
-        Body(archer.L_arm_part = Part("L_arm_part", archer.L_arm, 0, -0.5f).transform);
+        archer.L_arm_part = Part("L_arm_part", archer.L_arm, 0, -0.5f).transform;
+        Body(archer.L_arm_part.gameObject);
         archer.head = Part("head", enemy.transform, 0, 4).transform;
         archer.bow = Part("bow", archer.L_arm, -1, 0, typeof(LineRenderer)).transform;
         Body(archer.bow.gameObject);
@@ -161,11 +163,6 @@ public class TutorialTests : GameTest
         Body(archer.arrow = Part("arrow", enemy.transform, -1, 3));
         archer.bullet = Host.Prefab("EnemyArrow");
         return enemy;
-    }
-
-    static Rigidbody2D Body(Transform t)
-    {
-        return Body(t.gameObject);
     }
 
     // A press, a drag and a release with the mouse, at world points relative to the player.
