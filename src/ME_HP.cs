@@ -70,6 +70,7 @@ public class ME_HP : MonoBehaviour {
         body_rgd.isKinematic = false;
 
         enemy_aiming.KillEnemy();
+        PlayDeadSounds();
         ME_Spawner.instance.SpawnNewEnemy(enemy_aiming.is_left_enemy);
 
         Destroy(gameObject, 4f);
