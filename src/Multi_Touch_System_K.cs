@@ -81,9 +81,9 @@ public class Multi_Touch_System_K : MonoBehaviour
 
 				if (Input.GetTouch(i).phase == TouchPhase.Ended)
 				{
-					if (pos1.x > pos2.x)
+					if (pos1.x > pos2.x && pos1.x < 0f)
 						Player_1.TouchEnd();
-                    else if(pos1.x < pos2.x)
+                    else if(pos1.x < pos2.x && pos1.x > 0)
                         Player_2.TouchEnd();
                          
                     firsttap = true;
@@ -119,9 +119,9 @@ public class Multi_Touch_System_K : MonoBehaviour
 				
 				if (Input.GetTouch(i).phase == TouchPhase.Ended)
 				{
-					if (pos3.x > pos4.x)
+					if (pos3.x > pos4.x && pos3.x < 0)
 						Player_1.TouchEnd();
-                    else if (pos3.x < pos4.x)
+                    else if (pos3.x < pos4.x && pos3.x > 0)
                         Player_2.TouchEnd();
 
 					secondtap = true;

@@ -53,7 +53,7 @@ public class PlayerWeaponController_TwoPlayers : MonoBehaviour
             player_weapons = LinkingScriptForWeapons.instance.CurrentWeapon_TwoPlayers_2.player_weapons;
             LinkingScriptForWeapons.instance.Linking_With_CurrentWeapon_2(this);
             LinkingScriptForWeapons.instance.player_2_energy_shield = this.energy_shield;
-            LinkingScriptForWeapons.instance.player_1_energy_shield_obj = energy_shield.gameObject;
+            LinkingScriptForWeapons.instance.player_2_energy_shield_obj = energy_shield.gameObject;
         }
 
         player_aiming_spear.Init();

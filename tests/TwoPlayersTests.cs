@@ -207,7 +207,7 @@ public class TwoPlayersTests : GameTest
 
     // A finger that begins on the player's half and pulls back from the target, so the spear
     // leaves the hand towards it.
-    static (int, Vector2, Vector2) Aim(int finger, PlayerWeaponController_TwoPlayers p, Vector3 target)
+    static (int finger, Vector2 from, Vector2 to) Aim(int finger, PlayerWeaponController_TwoPlayers p, Vector3 target)
     {
         Vector3 hand = p.GetComponent<PlayerAimingSpear_TwoPlayers>().spear.transform.position;
         Vector2 dir = ((Vector2)(target - hand) + new Vector2(0, 0.6f)).normalized;
@@ -278,5 +278,150 @@ public class TwoPlayersTests : GameTest
         Assert.True(spawner.game_over.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.Null(Object.FindObjectOfType<BonusHeart>());
+    }
+
+    [Fact]
+    public void Touches_drive_their_side_only_and_nothing_while_paused_or_over()
+    {
+        Build(3, 3);
+        PlayerWeaponController_TwoPlayers p1 = touch.Player_1, p2 = touch.Player_2;
+        var a = Aim(0, p1, p2.body.position);
+        PauseGame.instance.Pause();
+        Drag(a);
+        Assert.Empty(p1.anim.triggers);
+        PauseGame.instance.Pause();
+        // Player 1 holds its aim while a finger on the right half is pulled leftwards and lifted.
+        Vector2 right = new Vector2(1500, 540), left = new Vector2(1300, 540);
+        foreach (Touch t in new[] { T(0, a.from, TouchPhase.Began), T(0, a.to, TouchPhase.Moved), T(1, right, TouchPhase.Began), T(1, left, TouchPhase.Moved), T(1, left, TouchPhase.Ended) })
+        {
+            Host.Touches(t.fingerId == 0 ? new[] { t } : new[] { T(0, a.to, TouchPhase.Stationary), t });
+            Host.Frame();
+        }
+        Assert.Empty(p1.anim.triggers);
+        Assert.Empty(p2.anim.triggers);
+        Host.Touches(T(0, a.to, TouchPhase.Ended));
+        Host.Frame();
+        Assert.Single(p1.anim.triggers);
+        spawner.is_game_over = true;
+        Drag(Aim(1, p2, p1.body.position));
+        Assert.Empty(p2.anim.triggers);
+    }
+
+    [Fact]
+    public void A_player_registers_aims_mirrored_only_alive_and_unfrozen_and_its_spear_turns_hostile()
+    {
+        Build(3, 3);
+        PlayerWeaponController_TwoPlayers p1 = touch.Player_1, p2 = touch.Player_2;
+        Assert.Same(p1, linking.CurrentWeapon_TwoPlayers_1.player_weapon_controller);
+        Assert.Same(p2, linking.CurrentWeapon_TwoPlayers_2.player_weapon_controller);
+        Assert.Same(p1.energy_shield.gameObject, linking.player_1_energy_shield_obj);
+        Assert.Same(p2.energy_shield.gameObject, linking.player_2_energy_shield_obj);
+        Assert.Same(p2.energy_shield, linking.player_2_energy_shield);
+        p1.Freeze();
+        Assert.Equal(0, p1.anim.speed);
+        var a = Aim(0, p1, p2.head.position + new Vector3(0, 12, 0));
+        Drag(a);
+        Assert.Empty(p1.anim.triggers);
+        p1.UnFreeze();
+        Assert.Equal(1, p1.anim.speed);
+        p1.energy_shield.ActivateImmediately();
+        Drag(a, (1, new Vector2(1920 - a.from.x, a.from.y), new Vector2(1920 - a.to.x, a.to.y)));
+        GameObject s1 = Release(p1), s2 = Release(p2);
+        Host.Frame();
+        Vector2 v1 = s1.GetComponent<Rigidbody2D>().velocity, v2 = s2.GetComponent<Rigidbody2D>().velocity;
+        Assert.True(v1.x > 50 && v1.y > 10);
+        Assert.Equal(-v1.x, v2.x, 2);
+        Assert.Equal(v1.y, v2.y, 2);
+        Assert.Equal("Arrow", s1.tag);
+        Assert.False(p1.energy_shield.is_active);
+        Host.Run(0.2f);
+        Assert.Equal("e_arrow", s1.tag);
+        p2.KillPlayer();
+        Assert.True(p2.is_Dead && !p2.anim.enabled);
+        Host.Run(0.5f);
+        Drag(Aim(1, p2, p1.body.position));
+        Assert.Single(p2.anim.triggers);
+    }
+
+    [Fact]
+    public void A_shield_blocks_then_reflects_the_other_players_spear_for_a_hit_point_each()
+    {
+        Build(3, 3);
+        PlayerWeaponController_TwoPlayers p1 = touch.Player_1, p2 = touch.Player_2;
+        EnergyShield_TwoPlayers shield = p2.energy_shield;
+        shield.ActivateImmediately();
+        Drag(Aim(0, p1, p2.body.position));
+        GameObject s = Release(p1);
+        Host.Run(0.6f);
+        Assert.False(s);
+        Assert.False(p2.is_Dead);
+        Assert.Equal(1, shield.current_hp);
+        shield.MakeReflecting();
+        Drag(Aim(0, p1, p2.body.position));
+        Release(p1);
+        Host.Run(1);
+        Assert.True(p1.is_Dead);
+        Assert.False(p2.is_Dead);
+        Assert.False(shield.is_active);
+        Assert.Equal(2, spawner.player_1_hearts_count);
+    }
+
+    [Fact]
+    public void A_bonus_heart_goes_to_the_side_that_shot_it_and_none_comes_while_both_have_seven()
+    {
+        Build(6, 7, 0.5f, 1);
+        PlayerWeaponController_TwoPlayers p1 = touch.Player_1, p2 = touch.Player_2;
+        Host.Run(1);
+        BonusHeart heart = Object.FindObjectOfType<BonusHeart>();
+        Drag(Aim(0, p1, heart.transform.position));
+        Release(p1);
+        Host.Run(0.6f);
+        Assert.False(heart);
+        Assert.Equal(7, spawner.player_1_hearts_count);
+        Assert.True(spawner.player_1_hearts[6].activeSelf);
+        Host.Run(2);
+        Assert.Null(Object.FindObjectOfType<BonusHeart>());
+        p2.GetComponent<P_Dead>().Dead();
+        Assert.Equal(6, spawner.player_2_hearts_count);
+        Host.Run(1);
+        Assert.NotNull(Object.FindObjectOfType<BonusHeart>());
+    }
+
+    [Fact]
+    public void A_poisoned_shell_poisons_and_a_poisoned_survivor_on_its_last_heart_leaves_no_winner()
+    {
+        Build(1, 1);
+        PlayerWeaponController_TwoPlayers p1 = touch.Player_1, p2 = touch.Player_2;
+        GameObject shell = Scenes.Obj("shell", null, typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(PoisonedShell_Two_Players));
+        shell.GetComponent<Rigidbody2D>().isKinematic = true;
+        shell.GetComponent<CircleCollider2D>().isTrigger = true;
+        shell.GetComponent<PoisonedShell_Two_Players>().poison_explosion = Host.Prefab("poison_explosion");
+        shell.transform.position = p1.body.position;
+        shell.SetActive(true);
+        Host.Frame();
+        Assert.False(shell);
+        Assert.Equal(PlayerHPD.states.poisoned, p1.GetComponent<PlayerHPD>().current_state);
+        p2.GetComponent<P_Dead>().Dead();
+        Assert.True(spawner.is_game_over);
+        Assert.Equal(1f, Time.timeScale);
+        Host.Run(1.3f);
+        Assert.True(spawner.nobody_wins.activeSelf);
+        Assert.False(spawner.player_1_win_text.activeSelf);
+    }
+
+    [Fact]
+    public void A_healing_helmet_hit_from_the_other_side_heals_its_wearer_only()
+    {
+        PlayerInventory.current_helmet_id = 1;
+        Build(3, 3);
+        PlayerWeaponController_TwoPlayers p1 = touch.Player_1, p2 = touch.Player_2;
+        PlayerHPD hp1 = p1.GetComponent<PlayerHPD>(), hp2 = p2.GetComponent<PlayerHPD>();
+        hp1.hp = hp2.hp = 40;
+        Drag(Aim(1, p2, p1.head.position));
+        Release(p2);
+        Host.Run(0.6f);
+        Assert.Equal(100, hp1.hp);
+        Assert.Equal(40, hp2.hp);
+        Assert.False(p1.is_Dead);
     }
 }
