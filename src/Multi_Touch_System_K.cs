@@ -44,6 +44,11 @@ public class Multi_Touch_System_K : MonoBehaviour
 			if (i==0 && firsttap)
 			{
 				firsttap = false;
+				// The second finger now comes first: its start moves with it.
+				if (theTouch.fingerId == fid2) {
+					pos1 = pos3;
+					pos2 = pos4;
+				}
 				fid1 = theTouch.fingerId;
 			}
 
