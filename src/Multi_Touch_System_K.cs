@@ -44,6 +44,11 @@ public class Multi_Touch_System_K : MonoBehaviour
 			if (i==0 && firsttap)
 			{
 				firsttap = false;
+				// The second finger now comes first: its start moves with it.
+				if (theTouch.fingerId == fid2) {
+					pos1 = pos3;
+					pos2 = pos4;
+				}
 				fid1 = theTouch.fingerId;
 			}
 
@@ -81,9 +86,9 @@ public class Multi_Touch_System_K : MonoBehaviour
 
 				if (Input.GetTouch(i).phase == TouchPhase.Ended)
 				{
-					if (pos1.x > pos2.x)
+					if (pos1.x > pos2.x && pos1.x < 0f)
 						Player_1.TouchEnd();
-                    else if(pos1.x < pos2.x)
+                    else if(pos1.x < pos2.x && pos1.x > 0)
                         Player_2.TouchEnd();
                          
                     firsttap = true;
@@ -119,9 +124,9 @@ public class Multi_Touch_System_K : MonoBehaviour
 				
 				if (Input.GetTouch(i).phase == TouchPhase.Ended)
 				{
-					if (pos3.x > pos4.x)
+					if (pos3.x > pos4.x && pos3.x < 0)
 						Player_1.TouchEnd();
-                    else if (pos3.x < pos4.x)
+                    else if (pos3.x < pos4.x && pos3.x > 0)
                         Player_2.TouchEnd();
 
 					secondtap = true;
