@@ -148,10 +148,11 @@ public class HelmetsPanel : MonoBehaviour
 	{
 		if (PlayerInventory.helmets [id] == 0) 
 		{
-			CheckEquipButtons (id);
+			CheckEquipButtons (0);
 
 			PlayerInventory.current_helmet_id = 0;
 			PlayerPrefs.SetInt ("current_helmet_id", 0);
+			equip_on_player.SpawnHat ();
 		} 
 		else
 			EquipHelmet (id);
