@@ -193,7 +193,7 @@ public class ScoreController : MonoBehaviour
 
     public void DoubleMoney()
     {
-        rewarted_button.DOScale(1, 0.5f).SetEase(Ease.OutBounce).OnComplete(() =>
+        rewarted_button.DOScale(0, 0.5f).SetEase(Ease.OutBounce).OnComplete(() =>
         {
             money.DOScale(1.2f, 0.5f).SetEase(Ease.OutBounce);
 
@@ -203,7 +203,7 @@ public class ScoreController : MonoBehaviour
 
     public void HideRewardedButton()
     {
-        Rewarted_button_20_coins.DOScale(1, 0.5f).SetEase(Ease.OutBounce).OnComplete(() =>
+        Rewarted_button_20_coins.DOScale(0, 0.5f).SetEase(Ease.OutBounce).OnComplete(() =>
         {
             money.DOScale(1.2f, 0.5f).SetEase(Ease.OutBounce);
 
