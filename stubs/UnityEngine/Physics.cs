@@ -386,9 +386,9 @@ namespace UnityEngine
         {
             if (self.destroyed)
                 return;
-            World.SendMessage(self.gameObject, message, arg, false);
+            World.SendMessage(self.gameObject, message, arg, true);
             if (body != null && body.gameObject != self.gameObject)
-                World.SendMessage(body.gameObject, message, arg, false);
+                World.SendMessage(body.gameObject, message, arg, true);
         }
     }
 }
