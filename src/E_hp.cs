@@ -317,7 +317,10 @@ public class E_hp : MonoBehaviour {
         else if (b_part.name == "head")
         {
             if (current_state == states.frozen)
+            {
                 Player_statistics.ArrowHit(true, true, true);
+                e_dead.is_headshoted_by_ice_arrow = true;
+            }
             else Player_statistics.ArrowHit(true, true, false);
         }
         else Player_statistics.ArrowHit(true, false, false);

@@ -292,6 +292,30 @@ public static class Level1
         Host.Frame();
     }
 
+    public static E_hp Spawn(GameObject prefab, float x, float y)
+    {
+        return UnityEngine.Object.Instantiate(prefab, new Vector3(x, y, 0), Quaternion.identity).GetComponent<E_hp>();
+    }
+
+    public static Transform Child(Component c, string part)
+    {
+        return c.GetComponentsInChildren<Transform>().First(t => t.name == part);
+    }
+
+    public static Vector3 At(Component c, string part)
+    {
+        return Child(c, part).position;
+    }
+
+    // A missile let fly level at target from 3 units away, left to right when speed > 0.
+    public static GameObject Fly(GameObject prefab, Vector3 target, float speed = 30)
+    {
+        GameObject go = UnityEngine.Object.Instantiate(prefab, target - new Vector3(Mathf.Sign(speed) * 3, 0, 0), Quaternion.Euler(0, 0, speed > 0 ? 0 : 180));
+        go.GetComponent<Rigidbody2D>().velocity = new Vector2(speed, 0);
+        Host.Run(0.3f);
+        return go;
+    }
+
     public static RectTransform Rect(string name, Transform parent)
     {
         return (RectTransform)Scenes.Ui<Image>(name, parent).transform;
