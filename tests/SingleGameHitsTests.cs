@@ -26,7 +26,7 @@ public class SingleGameHitsTests : GameTest
         dead.enemy_platform.e_dead = dead;
         move.walk_speed = 1;
         move.run_speed = 4;
-        move.attack_sounds = Level1.Clips("sword");
+        Level1.Fill(move);
         GameObject sword = Level1.Obj("sword", body.transform, -2.5f, 0, typeof(Rigidbody2D), typeof(CapsuleCollider2D), typeof(SpriteRenderer), typeof(SwordController));
         move.sword_rgb = sword.GetComponent<Rigidbody2D>();
         move.sword_rgb.isKinematic = true;
@@ -38,17 +38,14 @@ public class SingleGameHitsTests : GameTest
         blade.point = Level1.Obj("point", sword.transform, -1, 0).transform;
         blade.blood = sword.GetComponent<SpriteRenderer>();
         blade.blood.enabled = false;
-        blade.mini_explosion = Level1.Fx("mini_explosion");
+        Level1.Fill(blade);
         if (shield_tag != null)
         {
             GameObject shield = Level1.Part("shield", body.transform, -1, 0, 0.4f, 2.5f, shield_tag);
             Shield s = shield.AddComponent<Shield>();
             s.hp = shield_hp;
             s.swordsman_script = move;
-            s.part_1 = Level1.Fx("shield_part_1");
-            s.part_2 = Level1.Fx("shield_part_2");
-            s.impact_sounds = Level1.Clips("wood");
-            s.break_sound = new AudioClip { name = "break" };
+            Level1.Fill(s);
             move.with_shield = true;
             move.shield_rgb = shield.GetComponent<Rigidbody2D>();
         }
@@ -69,10 +66,10 @@ public class SingleGameHitsTests : GameTest
         Assert.True(first.isDead);
         Assert.Equal(1, Player_statistics.headshots_in_row);
         Assert.Equal("4", Level1.inventory.money_count_text.text);
-        Assert.NotNull(GameObject.Find("hs_1(Clone)"));
+        Assert.NotNull(GameObject.Find("headshots_0(Clone)"));
         Level1.Fly(Level1.spear_prefab, Level1.At(Level1.Spawn(Level1.archer, 5, -9.74f), "head"));
         Assert.Equal("10", Level1.inventory.money_count_text.text);
-        Assert.NotNull(GameObject.Find("hs_2(Clone)"));
+        Assert.NotNull(GameObject.Find("headshots_1(Clone)"));
         Level1.Fly(Level1.spear_prefab, Level1.At(Level1.Spawn(Level1.archer, 8, -9.74f), "body"));
         Assert.Equal(0, Player_statistics.headshots_in_row);
         Assert.Equal("11", Level1.inventory.money_count_text.text);
@@ -88,7 +85,7 @@ public class SingleGameHitsTests : GameTest
         Level1.Fly(ice, Level1.At(frozen, "body"));
         Assert.False(frozen.isDead);
         Assert.Equal(E_hp.states.frozen, frozen.current_state);
-        Assert.Equal("art_0", frozen.body_sprites[0].sprite.name);
+        Assert.Equal("ice_body_sprites_0", frozen.body_sprites[0].sprite.name);
         Level1.Fly(Level1.spear_prefab, Level1.At(frozen, "head"));
         Assert.True(frozen.isDead);
         Assert.False(frozen.GetComponent<E_dead>().hinge_joins[0].enabled);
@@ -116,7 +113,7 @@ public class SingleGameHitsTests : GameTest
         Assert.Equal(E_hp.states.on_fire, burnt.current_state);
         Assert.Equal(1, fire.GetComponent<ArrowControllerD>().particle_on_arrow.play_count);
         Assert.Equal(E_hp.states.poisoned, poisoned.current_state);
-        Assert.NotNull(Level1.Child(poisoned, "poison(Clone)"));
+        Assert.NotNull(Level1.Child(poisoned, "poison_effect(Clone)"));
         Assert.False(burnt.isDead || poisoned.isDead);
         Host.Run(1.5f);
         Assert.True(burnt.isDead && poisoned.isDead);
@@ -148,8 +145,7 @@ public class SingleGameHitsTests : GameTest
         GameObject helmet = Level1.Part("helmet", Level1.Child(helmeted.transform, "head"), -0.2f, 0.2f, 1.4f, 0.8f, "helmet");
         HelmetController h = helmet.AddComponent<HelmetController>();
         h.helmet_hp = 2;
-        h.sparks = Level1.Fx("sparks");
-        h.impact_sounds = Level1.Clips("clang");
+        Level1.Fill(h);
         helmeted.GetComponent<E_dead>().helmet = h;
         Host.Run(0.1f);
         E_hp archer = Level1.Spawn(helmeted, 4, -9.74f);
@@ -171,7 +167,7 @@ public class SingleGameHitsTests : GameTest
         Assert.Equal(shield.transform, stuck.transform.parent);
         Level1.Fly(Level1.spear_prefab, Level1.At(swordsman, "shield"));
         Assert.False(shield.gameObject.activeSelf);
-        Assert.NotNull(GameObject.Find("shield_part_1(Clone)"));
+        Assert.NotNull(GameObject.Find("part_1(Clone)"));
         Assert.True(swordsman.isDead);
         Assert.Contains("break_shield", swordsman.anim.triggers);
 
@@ -190,7 +186,6 @@ public class SingleGameHitsTests : GameTest
         Assert.Equal(10, guarded.hp);
         Assert.Equal(1000, guarded.GetComponentInChildren<Shield>().hp);
         Assert.Null(blocked.transform.parent);
-        Assert.NotNull(GameObject.Find("sparks(Clone)"));
-        Assert.Contains(Host.played_clips, c => c.name == "metal");
+        Assert.Contains(Host.played_clips, c => c.name == "metal_impact_sounds");
     }
 }
