@@ -115,6 +115,7 @@ public static class Level1
         aim.R_arm_spr_rnd = aim.R_arm_part.GetComponent<SpriteRenderer>();
         aim.head = head.transform;
         aim.bowstring = aim.bow.gameObject.AddComponent<LineRenderer>();
+        aim.bowstring.positionCount = 3;
         aim.bow_point = aim.bow;
         aim.arrow = Part("arrow", go.transform, -2.6f, 2.3f, 0.2f, 0.2f, "Untagged");
         aim.bullet = arrow;
