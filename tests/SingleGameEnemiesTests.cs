@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Level1;
 
 public class SingleGameEnemiesTests : GameTest
 {
@@ -9,44 +10,44 @@ public class SingleGameEnemiesTests : GameTest
     public void A_throw_needs_a_free_unpaused_finger_and_power_71_hits_at_once_and_spear_10_held_turns_to_power()
     {
         PlayerInventory.current_spear_id = 10;
-        Level1.Build(data_path);
-        Host.SetResource("Prefabs/Spears/spear_10", Level1.spear_prefab);
-        Host.SetResource("Prefabs/Spears/PowerSpears/p_spear_10", Level1.Missile("p_spear_10", "Arrow", 4, 20, 0, true));
+        Build(data_path);
+        Host.SetResource("Prefabs/Spears/spear_10", spear_prefab);
+        Host.SetResource("Prefabs/Spears/PowerSpears/p_spear_10", Missile("p_spear_10", "Arrow", 4, 20, 0, true));
         Host.SetResource("Prefabs/Spears/Effects/PAAE_10", Host.Prefab("PAAE_10", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
         Host.Run(0.1f);
-        List<string> triggers = Level1.player.GetComponent<Animator>().triggers;
+        List<string> triggers = player.GetComponent<Animator>().triggers;
         Host.pointer_over_ui = true;
-        Level1.Drag(1400, 600, -200, 0);
+        Drag(1400, 600, -200, 0);
         Host.pointer_over_ui = false;
         PauseGame.instance.Pause();
-        Level1.Drag(1400, 600, -200, 0);
+        Drag(1400, 600, -200, 0);
         PauseGame.instance.Pause();
-        Level1.Drag(1400, 600, -20, 0);
+        Drag(1400, 600, -20, 0);
         Assert.Empty(triggers);
 
-        Level1.Drag(1400, 600, -200, 0);
+        Drag(1400, 600, -200, 0);
         Assert.Equal("throw_spear", Assert.Single(triggers));
-        E_hp close = Level1.Spawn(Level1.archer, Level1.spear.transform.position.x + 0.8f, -9.74f);
-        Level1.player.SendMessage("LaunchSimpleSpear");
+        E_hp close = Spawn(archer, spear.transform.position.x + 0.8f, -9.74f);
+        player.SendMessage("LaunchSimpleSpear");
         Assert.True(close.isDead);
         Assert.NotNull(GameObject.Find("spear_0(Clone)"));
         Host.Run(1);
 
         // Held for a second, steeply: the angle stops at 65 degrees and the power spear goes.
-        Host.Touches(Level1.Touch(TouchPhase.Began, 1400, 600));
+        Host.Touches(Touch(TouchPhase.Began, 1400, 600));
         Host.Frame();
         for (int i = 0; i < 70; i++)
         {
-            Host.Touches(Level1.Touch(i == 0 ? TouchPhase.Moved : TouchPhase.Stationary, 1350, 300));
+            Host.Touches(Touch(i == 0 ? TouchPhase.Moved : TouchPhase.Stationary, 1350, 300));
             Host.Frame();
         }
-        ParticleSystem glow = Level1.spear.GetComponentInChildren<ParticleSystem>();
+        ParticleSystem glow = spear.GetComponentInChildren<ParticleSystem>();
         Assert.True(glow.isPlaying);
-        Host.Touches(Level1.Touch(TouchPhase.Ended, 1350, 300));
+        Host.Touches(Touch(TouchPhase.Ended, 1350, 300));
         Host.Frame();
         Assert.False(glow.isPlaying);
-        Assert.Equal(65, Level1.player_hp.body_trs.eulerAngles.z, 2);
-        Level1.player.SendMessage("LaunchSimpleSpear");
+        Assert.Equal(65, player_hp.body_trs.eulerAngles.z, 2);
+        player.SendMessage("LaunchSimpleSpear");
         Assert.NotNull(GameObject.Find("p_spear_10(Clone)"));
         Assert.Equal(2, Player_statistics.arrows_count);
     }
@@ -54,9 +55,9 @@ public class SingleGameEnemiesTests : GameTest
     [Fact]
     public void The_spawner_sends_one_archer_at_a_time_then_two_then_swordsmen_and_later_mages()
     {
-        Level1.Build(data_path);
-        Level1.player_hp.hp = 1e6f;
-        EnemySpawner s = Level1.spawner;
+        Build(data_path);
+        player_hp.hp = 1e6f;
+        EnemySpawner s = spawner;
         s.archer = s.archer_with_apple = s.archer_with_helmet = s.spearman = s.spearman_with_helmet = Host.Prefab("archer");
         s.swordsman = s.swordsman_with_shield = Host.Prefab("swordsman");
         s.mage = s.mage_wist_shield = s.mage_teleport = Host.Prefab("mage");
@@ -92,18 +93,14 @@ public class SingleGameEnemiesTests : GameTest
         e.enemy_type = E_hp.types_of_enemies.mage;
         e.hp = 10;
         e.anim = go.GetComponent<Animator>();
-        GameObject body = Level1.Part("body", go.transform, 0, 1.5f, 1.2f, 3, "Enemy");
+        GameObject body = Part("body", go.transform, 0, 1.5f, 1.2f, 3, "Enemy");
         body.AddComponent<E_criticalPoint>().hp = e;
         e.body_trs = body.transform;
-        E_dead dead = go.GetComponent<E_dead>();
-        dead.body_rgd = body.GetComponent<Rigidbody2D>();
-        dead.rgd_bodies = new[] { dead.body_rgd };
-        dead.enemy_platform = Level1.Add<EnemyPlatform>("platform", go.transform);
-        dead.enemy_platform.e_dead = dead;
+        go.GetComponent<E_dead>().rgd_bodies = new Rigidbody2D[0];
         GameObject fireball = Host.Prefab("fireball", typeof(CircleCollider2D), typeof(Rigidbody2D));
         fireball.GetComponent<Rigidbody2D>().mass = 1.8f;
         fireball.GetComponent<CircleCollider2D>().isTrigger = true;
-        Level1.Fill(fireball.AddComponent<FireballController>());
+        Fill(fireball.AddComponent<FireballController>());
         E_mageAttack m = go.GetComponent<E_mageAttack>();
         m.fireball = fireball;
         m.fireball_spawn_point = body.transform;
@@ -112,7 +109,7 @@ public class SingleGameEnemiesTests : GameTest
         m.use_teleport = !shield;
         m.shield_life_time = 1;
         m.shield_reload_time = m.teleport_reload_time = 5;
-        m.e_energy_shield = Level1.Fill(Level1.Add<E_EnergyShield>("shield", body.transform));
+        m.e_energy_shield = Fill(Add<E_EnergyShield>("shield", body.transform));
         m.e_energy_shield.hp = 3;
         m.e_energy_shield.transform.localScale = Vector3.zero;
         CircleCollider2D round = m.e_energy_shield.gameObject.AddComponent<CircleCollider2D>();
@@ -120,25 +117,25 @@ public class SingleGameEnemiesTests : GameTest
         round.isTrigger = true;
         round.enabled = false;
         m.e_energy_shield.shield_coll = round;
-        m.arrow_detector = Level1.Add<E_ArrowDetector>("detector", go.transform);
+        m.arrow_detector = Add<E_ArrowDetector>("detector", go.transform);
         m.arrow_detector.mage = m;
         m.arrow_detector.transform.localPosition = new Vector3(-4, 1.5f);
         BoxCollider2D zone = m.arrow_detector.gameObject.AddComponent<BoxCollider2D>();
         zone.size = new Vector2(4, 5);
         zone.isTrigger = true;
-        Level1.Fill(m);
-        return Level1.Spawn(go, 10, -4);
+        Fill(m);
+        return Spawn(go, 10, -4);
     }
 
     [Fact]
     public void Mages_shield_or_teleport_from_a_coming_spear_and_their_fireball_reaches_the_player()
     {
-        Level1.Build(data_path);
+        Build(data_path);
         Host.Run(0.1f);
         E_hp guarded = Mage(true);
         Host.Run(0.1f);
         Player_statistics.headshots_in_row = 1;
-        GameObject spear = Level1.Fly(Level1.spear_prefab, Level1.At(guarded, "body") - new Vector3(6, 0));
+        GameObject spear = Fly(spear_prefab, At(guarded, "body") - new Vector3(6, 0));
         Assert.False(spear);
         Assert.Equal(10, guarded.hp);
         Assert.Equal(2, guarded.GetComponent<E_mageAttack>().e_energy_shield.current_hp);
@@ -147,7 +144,7 @@ public class SingleGameEnemiesTests : GameTest
 
         E_hp jumper = Mage(false);
         Host.Run(0.1f);
-        Level1.Fly(Level1.spear_prefab, Level1.At(jumper, "body") - new Vector3(6, 0));
+        Fly(spear_prefab, At(jumper, "body") - new Vector3(6, 0));
         Assert.Equal(10, jumper.hp);
         Assert.NotEqual(-4, jumper.transform.position.y);
         Assert.NotNull(GameObject.Find("teleport_start_particles(Clone)"));
@@ -161,15 +158,64 @@ public class SingleGameEnemiesTests : GameTest
     [Fact]
     public void A_swordsman_walks_to_the_player_and_cuts_him_down_and_the_game_ends()
     {
-        Level1.Build(data_path);
-        Level1.spawner.archer = Host.Prefab("idle");
+        Build(data_path);
+        spawner.archer = Host.Prefab("idle");
         Host.Run(0.1f);
-        E_hp swordsman = Level1.Spawn(SingleGameHitsTests.Swordsman(), 30, -9.75f);
+        E_hp swordsman = Spawn(SingleGameHitsTests.Swordsman(), 30, -9.75f);
         Host.Run(12);
-        Assert.Equal(Level1.player.transform.position.x + 3, swordsman.transform.position.x, 2);
-        Assert.True(Level1.player_hp.isDead);
-        Assert.True(Level1.game.isGameOver);
+        Assert.Equal(player.transform.position.x + 3, swordsman.transform.position.x, 2);
+        Assert.True(player_hp.isDead);
+        Assert.True(game.isGameOver);
         Assert.Contains("run", swordsman.anim.triggers);
         Assert.True(swordsman.GetComponentInChildren<SwordController>().blood.enabled);
+    }
+
+    [Fact]
+    public void The_player_wears_a_health_helmet_burns_is_healed_or_paid_by_apples_and_an_icy_death_freezes_first()
+    {
+        PlayerInventory.current_helmet_id = 10;
+        GameObject helmet = Host.Prefab("Helmet_10", typeof(Rigidbody2D), typeof(BoxCollider2D));
+        helmet.transform.position = new Vector3(0, 0.6f);
+        helmet.tag = "helmet";
+        helmet.GetComponent<Rigidbody2D>().isKinematic = true;
+        Fill(helmet.AddComponent<HelmetController>()).helmet_hp = 1;
+        Host.SetResource("Prefabs/Helmets/Helmet_10", helmet);
+        Build(data_path);
+        Host.Run(0.1f);
+        Fly(spear_prefab, At(Enemies()[0], "head"));
+        Assert.Equal(22, player_hp.max_hp);
+        HelmetController worn = player.GetComponentInChildren<HelmetController>();
+        Assert.Equal(At(player.transform, "head") + new Vector3(0, 0.6f), worn.transform.position);
+        Fly(arrow, worn.transform.position, -30);
+        Assert.Null(worn.transform.parent);
+        Assert.False(game.is_helmet_on_player);
+        Assert.Equal(22, player_hp.hp);
+
+        Fly(Missile("fire_arrow", "e_arrow", 3.9f, 10, 1, false), At(player.transform, "body"), -30);
+        Assert.Equal(PlayerHPD.states.on_fire, player_hp.current_state);
+        Host.Run(2.1f);
+        Assert.Equal(8, player_hp.hp, 1);
+        Assert.Equal(PlayerHPD.states.normal, player_hp.current_state);
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject apple = Obj("apple", null, 0, 5, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(BonusHP));
+            Fill(apple.GetComponent<BonusHP>());
+            apple.SetActive(true);
+            Fly(spear_prefab, new Vector3(0, 5));
+        }
+        Assert.Equal(22, player_hp.hp);
+        Assert.Empty(player.GetComponentsInChildren<ArrowControllerD>());
+        Assert.Equal(2, Player_statistics.apples_count);
+        Assert.Equal("9", inventory.money_count_text.text);
+
+        player_hp.hp = 5;
+        Fly(Missile("ice_arrow", "e_arrow", 3.9f, 10, 2, false), At(player.transform, "body"), -30);
+        Assert.Equal(PlayerHPD.states.frozen, player_hp.current_state);
+        Assert.False(player_hp.isDead);
+        Drag(1400, 600, -200, 0);
+        Assert.Empty(player.GetComponent<Animator>().triggers);
+        Host.Run(3.5f);
+        Assert.True(player_hp.isDead && game.isGameOver);
+        Assert.False(player_hp.body_trs.GetComponent<Rigidbody2D>().isKinematic);
     }
 }

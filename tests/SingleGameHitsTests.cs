@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Level1;
 
 public class SingleGameHitsTests : GameTest
 {
@@ -13,7 +14,7 @@ public class SingleGameHitsTests : GameTest
         e.enemy_type = E_hp.types_of_enemies.swordsman;
         e.hp = 10;
         e.anim = go.GetComponent<Animator>();
-        GameObject body = Level1.Part("body", go.transform, 0, 1.5f, 1.2f, 3, "Enemy");
+        GameObject body = Part("body", go.transform, 0, 1.5f, 1.2f, 3, "Enemy");
         body.AddComponent<E_criticalPoint>().hp = e;
         body.GetComponent<E_criticalPoint>().damage_multiplier = 1;
         e.body_trs = body.transform;
@@ -22,12 +23,12 @@ public class SingleGameHitsTests : GameTest
         dead.rgd_bodies = new[] { dead.body_rgd };
         dead.hinge_joins = new HingeJoint2D[0];
         dead.money_reward = 1;
-        dead.enemy_platform = Level1.Obj("platform", go.transform, 0, 0, typeof(EnemyPlatform)).GetComponent<EnemyPlatform>();
+        dead.enemy_platform = Obj("platform", go.transform, 0, 0, typeof(EnemyPlatform)).GetComponent<EnemyPlatform>();
         dead.enemy_platform.e_dead = dead;
         move.walk_speed = 1;
         move.run_speed = 4;
-        Level1.Fill(move);
-        GameObject sword = Level1.Obj("sword", body.transform, -2.5f, 0, typeof(Rigidbody2D), typeof(CapsuleCollider2D), typeof(SpriteRenderer), typeof(SwordController));
+        Fill(move);
+        GameObject sword = Obj("sword", body.transform, -2.5f, 0, typeof(Rigidbody2D), typeof(CapsuleCollider2D), typeof(SpriteRenderer), typeof(SwordController));
         move.sword_rgb = sword.GetComponent<Rigidbody2D>();
         move.sword_rgb.isKinematic = true;
         move.sword_capsule_coll_2d = sword.GetComponent<CapsuleCollider2D>();
@@ -35,17 +36,17 @@ public class SingleGameHitsTests : GameTest
         move.sword_capsule_coll_2d.enabled = false;
         SwordController blade = sword.GetComponent<SwordController>();
         blade.swordRigidbody = move.sword_rgb;
-        blade.point = Level1.Obj("point", sword.transform, -1, 0).transform;
+        blade.point = Obj("point", sword.transform, -1, 0).transform;
         blade.blood = sword.GetComponent<SpriteRenderer>();
         blade.blood.enabled = false;
-        Level1.Fill(blade);
+        Fill(blade);
         if (shield_tag != null)
         {
-            GameObject shield = Level1.Part("shield", body.transform, -1, 0, 0.4f, 2.5f, shield_tag);
+            GameObject shield = Part("shield", body.transform, -1, 0, 0.4f, 2.5f, shield_tag);
             Shield s = shield.AddComponent<Shield>();
             s.hp = shield_hp;
             s.swordsman_script = move;
-            Level1.Fill(s);
+            Fill(s);
             move.with_shield = true;
             move.shield_rgb = shield.GetComponent<Rigidbody2D>();
         }
@@ -58,43 +59,43 @@ public class SingleGameHitsTests : GameTest
     public void Headshots_make_a_streak_that_multiplies_coins_a_body_hit_or_a_miss_breaks_it_and_ice_headshots_pay_too()
     {
         PlayerInventory.money_count = 19;
-        Level1.Build(data_path);
+        Build(data_path);
         Host.Run(0.1f);
-        GameObject ice = Level1.Missile("ice_spear", "Arrow", 4, 10, 2, true);
-        E_hp first = Level1.Enemies()[0];
-        Level1.Fly(Level1.spear_prefab, Level1.At(first, "head"));
+        GameObject ice = Missile("ice_spear", "Arrow", 4, 10, 2, true);
+        E_hp first = Enemies()[0];
+        Fly(spear_prefab, At(first, "head"));
         Assert.True(first.isDead);
         Assert.Equal(1, Player_statistics.headshots_in_row);
-        Assert.Equal("4", Level1.inventory.money_count_text.text);
+        Assert.Equal("4", inventory.money_count_text.text);
         Assert.NotNull(GameObject.Find("headshots_0(Clone)"));
-        Level1.Fly(Level1.spear_prefab, Level1.At(Level1.Spawn(Level1.archer, 5, -9.74f), "head"));
-        Assert.Equal("10", Level1.inventory.money_count_text.text);
+        Fly(spear_prefab, At(Spawn(archer, 5, -9.74f), "head"));
+        Assert.Equal("10", inventory.money_count_text.text);
         Assert.NotNull(GameObject.Find("headshots_1(Clone)"));
-        Level1.Fly(Level1.spear_prefab, Level1.At(Level1.Spawn(Level1.archer, 8, -9.74f), "body"));
+        Fly(spear_prefab, At(Spawn(archer, 8, -9.74f), "body"));
         Assert.Equal(0, Player_statistics.headshots_in_row);
-        Assert.Equal("11", Level1.inventory.money_count_text.text);
-        Level1.Fly(Level1.spear_prefab, Level1.At(Level1.Spawn(Level1.archer, 11, -9.74f), "head"));
-        Assert.Equal("15", Level1.inventory.money_count_text.text);
-        Level1.Fly(Level1.spear_prefab, new Vector3(0, -40));
+        Assert.Equal("11", inventory.money_count_text.text);
+        Fly(spear_prefab, At(Spawn(archer, 11, -9.74f), "head"));
+        Assert.Equal("15", inventory.money_count_text.text);
+        Fly(spear_prefab, new Vector3(0, -40));
         Assert.Equal(0, Player_statistics.headshots_in_row);
         Assert.Equal(2, Player_statistics.total_headshots_combo);
         Assert.Equal(3, Player_statistics.headshots_count);
 
         // An ice hit that would kill freezes first; the next hit, here on the head, shatters.
-        E_hp frozen = Level1.Spawn(Level1.archer, 14, -9.74f);
-        Level1.Fly(ice, Level1.At(frozen, "body"));
+        E_hp frozen = Spawn(archer, 14, -9.74f);
+        Fly(ice, At(frozen, "body"));
         Assert.False(frozen.isDead);
         Assert.Equal(E_hp.states.frozen, frozen.current_state);
         Assert.Equal("ice_body_sprites_0", frozen.body_sprites[0].sprite.name);
-        Level1.Fly(Level1.spear_prefab, Level1.At(frozen, "head"));
+        Fly(spear_prefab, At(frozen, "head"));
         Assert.True(frozen.isDead);
         Assert.False(frozen.GetComponent<E_dead>().hinge_joins[0].enabled);
-        Assert.Equal("19", Level1.inventory.money_count_text.text);
+        Assert.Equal("19", inventory.money_count_text.text);
 
         // An enemy arrow in the head ends the game; the 19 coins earned join the 19 saved.
-        Level1.Fly(Level1.arrow, Level1.At(Level1.player.transform, "head"), -30);
+        Fly(arrow, At(player.transform, "head"), -30);
         Host.Run(1.5f);
-        Assert.True(Level1.game.isGameOver);
+        Assert.True(game.isGameOver);
         Assert.Equal(38, PlayerPrefs.GetInt("money_count"));
         Assert.Equal(5, PlayerPrefs.GetInt("total_kills"));
     }
@@ -102,35 +103,35 @@ public class SingleGameHitsTests : GameTest
     [Fact]
     public void Fire_and_poison_kill_over_time_an_explosion_spares_the_spear_and_an_instant_kill_flies_on()
     {
-        Level1.Build(data_path);
-        Level1.player_hp.hp = 1000;
+        Build(data_path);
+        player_hp.hp = 1000;
         Host.Run(0.1f);
-        E_hp burnt = Level1.Spawn(Level1.archer, 4, -9.74f);
-        E_hp poisoned = Level1.Spawn(Level1.archer, 8, -9.74f);
+        E_hp burnt = Spawn(archer, 4, -9.74f);
+        E_hp poisoned = Spawn(archer, 8, -9.74f);
         burnt.hp = poisoned.hp = 15;
-        GameObject fire = Level1.Fly(Level1.Missile("fire_spear", "Arrow", 4, 10, 1, true), Level1.At(burnt, "body"));
-        Level1.Fly(Level1.Missile("poison_spear", "Arrow", 4, 10, 3, true), Level1.At(poisoned, "body"));
+        GameObject fire = Fly(Missile("fire_spear", "Arrow", 4, 10, 1, true), At(burnt, "body"));
+        Fly(Missile("poison_spear", "Arrow", 4, 10, 3, true), At(poisoned, "body"));
         Assert.Equal(E_hp.states.on_fire, burnt.current_state);
         Assert.Equal(1, fire.GetComponent<ArrowControllerD>().particle_on_arrow.play_count);
         Assert.Equal(E_hp.states.poisoned, poisoned.current_state);
-        Assert.NotNull(Level1.Child(poisoned, "poison_effect(Clone)"));
+        Assert.NotNull(Child(poisoned, "poison_effect(Clone)"));
         Assert.False(burnt.isDead || poisoned.isDead);
         Host.Run(1.5f);
         Assert.True(burnt.isDead && poisoned.isDead);
-        Assert.NotNull(Level1.Child(burnt, "fire(Clone)"));
+        Assert.NotNull(Child(burnt, "fire(Clone)"));
         Assert.NotNull(GameObject.Find("poison_dead(Clone)"));
         Assert.NotNull(GameObject.Find("poison_bullets(Clone)"));
 
         Player_statistics.headshots_in_row = 1;
-        E_hp target = Level1.Spawn(Level1.archer, 12, -9.74f);
-        GameObject bomb = Level1.Fly(Level1.Missile("bomb", "Arrow", 4, 10, 4, true), Level1.At(target, "body"));
+        E_hp target = Spawn(archer, 12, -9.74f);
+        GameObject bomb = Fly(Missile("bomb", "Arrow", 4, 10, 4, true), At(target, "body"));
         Assert.False(bomb);
         Assert.NotNull(GameObject.Find("explosion(Clone)"));
         Assert.Equal(10, target.hp);
         Assert.Equal(1, Player_statistics.headshots_in_row);
 
         target.hp = 100;
-        GameObject killer = Level1.Fly(Level1.Missile("killer", "Arrow", 4, 10, 6, true), Level1.At(target, "body"));
+        GameObject killer = Fly(Missile("killer", "Arrow", 4, 10, 6, true), At(target, "body"));
         Assert.True(target.isDead);
         Assert.Null(killer.transform.parent);
         Assert.True(killer.GetComponent<Rigidbody2D>().velocity.x > 20);
@@ -139,41 +140,41 @@ public class SingleGameHitsTests : GameTest
     [Fact]
     public void Helmets_take_hits_then_fall_wooden_shields_stop_spears_break_and_burn_metal_shields_hold()
     {
-        Level1.Build(data_path);
-        Level1.player_hp.hp = 1000;
-        GameObject helmeted = Level1.Archer("archer_with_helmet", 10, 1);
-        GameObject helmet = Level1.Part("helmet", Level1.Child(helmeted.transform, "head"), -0.2f, 0.2f, 1.4f, 0.8f, "helmet");
+        Build(data_path);
+        player_hp.hp = 1000;
+        GameObject helmeted = Archer("archer_with_helmet", 10, 1);
+        GameObject helmet = Part("helmet", Child(helmeted.transform, "head"), -0.2f, 0.2f, 1.4f, 0.8f, "helmet");
         HelmetController h = helmet.AddComponent<HelmetController>();
         h.helmet_hp = 2;
-        Level1.Fill(h);
+        Fill(h);
         helmeted.GetComponent<E_dead>().helmet = h;
         Host.Run(0.1f);
-        E_hp archer = Level1.Spawn(helmeted, 4, -9.74f);
+        E_hp archer = Spawn(helmeted, 4, -9.74f);
         HelmetController worn = archer.GetComponentInChildren<HelmetController>();
-        Level1.Fly(Level1.spear_prefab, Level1.At(archer, "head"));
+        Fly(spear_prefab, At(archer, "head"));
         Assert.Equal(1, worn.helmet_hp);
         Assert.Equal(10, archer.hp);
         Assert.NotNull(worn.transform.parent);
-        Level1.Fly(Level1.spear_prefab, Level1.At(archer, "head"));
+        Fly(spear_prefab, At(archer, "head"));
         Assert.Null(worn.transform.parent);
         Assert.False(worn.GetComponent<Rigidbody2D>().isKinematic);
         Assert.Equal(10, archer.hp);
 
         GameObject wooden = Swordsman("shield", 30);
-        E_hp swordsman = Level1.Spawn(wooden, 8, -9.75f);
+        E_hp swordsman = Spawn(wooden, 8, -9.75f);
         Shield shield = swordsman.GetComponentInChildren<Shield>();
-        GameObject stuck = Level1.Fly(Level1.spear_prefab, Level1.At(swordsman, "shield"));
+        GameObject stuck = Fly(spear_prefab, At(swordsman, "shield"));
         Assert.Equal(10, shield.hp);
         Assert.Equal(shield.transform, stuck.transform.parent);
-        Level1.Fly(Level1.spear_prefab, Level1.At(swordsman, "shield"));
+        Fly(spear_prefab, At(swordsman, "shield"));
         Assert.False(shield.gameObject.activeSelf);
         Assert.NotNull(GameObject.Find("part_1(Clone)"));
         Assert.True(swordsman.isDead);
         Assert.Contains("break_shield", swordsman.anim.triggers);
 
-        E_hp burning = Level1.Spawn(wooden, 12, -9.75f);
+        E_hp burning = Spawn(wooden, 12, -9.75f);
         Shield burnt = burning.GetComponentInChildren<Shield>();
-        Level1.Fly(Level1.Missile("fire_spear", "Arrow", 4, 10, 1, true), Level1.At(burning, "shield"));
+        Fly(Missile("fire_spear", "Arrow", 4, 10, 1, true), At(burning, "shield"));
         Assert.True(burnt.gameObject.activeSelf);
         Host.Run(2);
         Assert.False(burnt.gameObject.activeSelf);
@@ -181,8 +182,8 @@ public class SingleGameHitsTests : GameTest
         Host.Run(0.5f);
         Assert.Contains("run", burning.anim.triggers);
 
-        E_hp guarded = Level1.Spawn(Swordsman("shield_indestructible", 1000), 16, -9.75f);
-        GameObject blocked = Level1.Fly(Level1.spear_prefab, Level1.At(guarded, "body"));
+        E_hp guarded = Spawn(Swordsman("shield_indestructible", 1000), 16, -9.75f);
+        GameObject blocked = Fly(spear_prefab, At(guarded, "body"));
         Assert.Equal(10, guarded.hp);
         Assert.Equal(1000, guarded.GetComponentInChildren<Shield>().hp);
         Assert.Null(blocked.transform.parent);

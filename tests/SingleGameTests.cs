@@ -5,6 +5,7 @@ using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Level1;
 
 // Builds level1 as its scene holds it, with blank placeholders for the art.
 public static class Level1
@@ -305,41 +306,41 @@ public class SingleGameTests : GameTest
     {
         PlayerInventory.money_count = 50;
         PlayerPrefs.SetInt("money_count", 50);
-        Level1.Build(data_path);
+        Build(data_path);
         Host.Run(0.1f);
-        E_hp first = Assert.Single(Level1.Enemies());
+        E_hp first = Assert.Single(Enemies());
         Assert.Equal(new Vector3(18, -9.74f, 0), first.transform.position);
 
         // Drag back and down-left: the throw goes up and right at about 11 degrees.
-        Level1.Drag(1400, 600, -132.5f, -25.7f);
-        Assert.Contains("throw_spear", Level1.player.GetComponent<Animator>().triggers);
-        Level1.player.SendMessage("LaunchSimpleSpear");
-        Assert.False(Level1.spear.activeSelf);
+        Drag(1400, 600, -132.5f, -25.7f);
+        Assert.Contains("throw_spear", player.GetComponent<Animator>().triggers);
+        player.SendMessage("LaunchSimpleSpear");
+        Assert.False(spear.activeSelf);
         Host.Run(1.5f);
 
         Assert.True(first.isDead);
-        Assert.Equal("1", Level1.inventory.money_count_text.text);
-        Assert.Equal("1", Level1.score.score_text_in_game.text);
-        Assert.Contains(Level1.game.Canvas.GetComponentsInChildren<FloatingText>(), t => t.damageText.text == "+1");
+        Assert.Equal("1", inventory.money_count_text.text);
+        Assert.Equal("1", score.score_text_in_game.text);
+        Assert.Contains(game.Canvas.GetComponentsInChildren<FloatingText>(), t => t.damageText.text == "+1");
         Assert.Equal(1, Player_statistics.kills_count);
         Assert.Equal(1, Player_statistics.arrows_count);
         Assert.Equal(1, Player_statistics.number_of_hits);
-        Assert.True(Level1.spear.activeSelf);
+        Assert.True(spear.activeSelf);
 
         Host.Run(5);
-        Assert.Single(Level1.Enemies(), e => e != first && !e.isDead);
+        Assert.Single(Enemies(), e => e != first && !e.isDead);
 
-        for (int i = 0; i < 60 && !Level1.game.isGameOver; i++)
+        for (int i = 0; i < 60 && !game.isGameOver; i++)
             Host.Run(1);
-        Assert.True(Level1.player_hp.isDead);
-        Assert.True(Level1.score.GameOverCanvas.activeSelf);
-        Assert.False(Level1.inventory.gameObject.activeSelf);
-        Assert.Equal("Score: 1", Level1.score.score_text_in_game_over_panel.text);
-        Assert.Equal("Best: 1", Level1.score.best_score_text.text);
+        Assert.True(player_hp.isDead);
+        Assert.True(score.GameOverCanvas.activeSelf);
+        Assert.False(inventory.gameObject.activeSelf);
+        Assert.Equal("Score: 1", score.score_text_in_game_over_panel.text);
+        Assert.Equal("Best: 1", score.best_score_text.text);
         Assert.Equal(1, PlayerPrefs.GetInt("b_qar") + PlayerPrefs.GetInt("b_qar_k"));
         Assert.Equal(new long[] { 1 }, PlayGamesPlatform.ReportedScores["best_score"]);
-        Assert.Equal("x 1", Level1.score.released_arrows_count_text.text);
-        Assert.Equal(" 100%", Level1.score.accuracy_text.text);
+        Assert.Equal("x 1", score.released_arrows_count_text.text);
+        Assert.Equal(" 100%", score.accuracy_text.text);
         Assert.Equal(1, PlayerPrefs.GetInt("total_kills"));
         Assert.Equal(1, PlayerPrefs.GetInt("total_deaths"));
         Assert.Equal(1, PlayerPrefs.GetInt("total_money_earned"));
