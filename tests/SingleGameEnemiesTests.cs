@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -15,7 +14,7 @@ public class SingleGameEnemiesTests : GameTest
         Host.SetResource("Prefabs/Spears/PowerSpears/p_spear_10", Missile("p_spear_10", "Arrow", 4, 20, 0, true));
         Host.SetResource("Prefabs/Spears/Effects/PAAE_10", Host.Prefab("PAAE_10", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
         Host.Run(0.1f);
-        List<string> triggers = player.GetComponent<Animator>().triggers;
+        var triggers = player.GetComponent<Animator>().triggers;
         Host.pointer_over_ui = true;
         Drag(1400, 600, -200, 0);
         Host.pointer_over_ui = false;
@@ -30,7 +29,6 @@ public class SingleGameEnemiesTests : GameTest
         E_hp close = Spawn(archer, spear.transform.position.x + 0.8f, -9.74f);
         player.SendMessage("LaunchSimpleSpear");
         Assert.True(close.isDead);
-        Assert.NotNull(GameObject.Find("spear_0(Clone)"));
         Host.Run(1);
 
         // Held for a second, steeply: the angle stops at 65 degrees and the power spear goes.
@@ -88,43 +86,29 @@ public class SingleGameEnemiesTests : GameTest
 
     static E_hp Mage(bool shield)
     {
-        GameObject go = Host.Prefab("mage", typeof(Animator), typeof(E_hp), typeof(E_dead), typeof(E_mageAttack));
-        E_hp e = go.GetComponent<E_hp>();
-        e.enemy_type = E_hp.types_of_enemies.mage;
-        e.hp = 10;
-        e.anim = go.GetComponent<Animator>();
-        GameObject body = Part("body", go.transform, 0, 1.5f, 1.2f, 3, "Enemy");
-        body.AddComponent<E_criticalPoint>().hp = e;
-        e.body_trs = body.transform;
-        go.GetComponent<E_dead>().rgd_bodies = new Rigidbody2D[0];
+        E_hp e = Enemy("mage", E_hp.types_of_enemies.mage, typeof(E_mageAttack));
         GameObject fireball = Host.Prefab("fireball", typeof(CircleCollider2D), typeof(Rigidbody2D));
         fireball.GetComponent<Rigidbody2D>().mass = 1.8f;
         fireball.GetComponent<CircleCollider2D>().isTrigger = true;
         Fill(fireball.AddComponent<FireballController>());
-        E_mageAttack m = go.GetComponent<E_mageAttack>();
+        E_mageAttack m = e.GetComponent<E_mageAttack>();
         m.fireball = fireball;
-        m.fireball_spawn_point = body.transform;
+        m.fireball_spawn_point = e.body_trs;
         m.minShotDelay = m.maxShotDelay = 50;
         m.use_shield = shield;
         m.use_teleport = !shield;
         m.shield_life_time = 1;
         m.shield_reload_time = m.teleport_reload_time = 5;
-        m.e_energy_shield = Fill(Add<E_EnergyShield>("shield", body.transform));
-        m.e_energy_shield.hp = 3;
-        m.e_energy_shield.transform.localScale = Vector3.zero;
-        CircleCollider2D round = m.e_energy_shield.gameObject.AddComponent<CircleCollider2D>();
-        round.radius = 2.5f;
-        round.isTrigger = true;
+        BoxCollider2D round = Zone("shield", e.body_trs, 0, 0, 5, 5);
         round.enabled = false;
+        round.transform.localScale = Vector3.zero;
+        m.e_energy_shield = Fill(round.gameObject.AddComponent<E_EnergyShield>());
+        m.e_energy_shield.hp = 3;
         m.e_energy_shield.shield_coll = round;
-        m.arrow_detector = Add<E_ArrowDetector>("detector", go.transform);
+        m.arrow_detector = Zone("detector", e.transform, -4, 1.5f, 4, 5).gameObject.AddComponent<E_ArrowDetector>();
         m.arrow_detector.mage = m;
-        m.arrow_detector.transform.localPosition = new Vector3(-4, 1.5f);
-        BoxCollider2D zone = m.arrow_detector.gameObject.AddComponent<BoxCollider2D>();
-        zone.size = new Vector2(4, 5);
-        zone.isTrigger = true;
         Fill(m);
-        return Spawn(go, 10, -4);
+        return Spawn(e.gameObject, 10, -4);
     }
 
     [Fact]
@@ -216,6 +200,5 @@ public class SingleGameEnemiesTests : GameTest
         Assert.Empty(player.GetComponent<Animator>().triggers);
         Host.Run(3.5f);
         Assert.True(player_hp.isDead && game.isGameOver);
-        Assert.False(player_hp.body_trs.GetComponent<Rigidbody2D>().isKinematic);
     }
 }

@@ -40,6 +40,14 @@ public static class Level1
         return go;
     }
 
+    public static BoxCollider2D Zone(string name, Transform parent, float x, float y, float w, float h)
+    {
+        BoxCollider2D box = Obj(name, parent, x, y, typeof(BoxCollider2D)).GetComponent<BoxCollider2D>();
+        box.size = new Vector2(w, h);
+        box.isTrigger = true;
+        return box;
+    }
+
     public static GameObject Fx(string name) { return Host.Prefab(name); }
     public static AudioClip[] Clips(string name) { return new[] { new AudioClip { name = name } }; }
 
@@ -72,14 +80,11 @@ public static class Level1
         GameObject go = Host.Prefab(name, typeof(Rigidbody2D), typeof(SpriteRenderer));
         go.tag = tag;
         go.GetComponent<Rigidbody2D>().mass = mass;
-        GameObject blade = Obj("blade", go.transform, 1.2f, 0, typeof(BoxCollider2D), typeof(SpriteRenderer));
+        GameObject blade = Zone("blade", go.transform, 1.2f, 0, 0.8f, 0.2f).gameObject;
         blade.tag = tag;
-        blade.GetComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.2f);
-        blade.GetComponent<BoxCollider2D>().isTrigger = true;
-        go.layer = blade.layer = LayerMask.NameToLayer("arrow");
         ArrowControllerD a = go.AddComponent<ArrowControllerD>();
         a.blade = blade.transform;
-        a.blade_spr_rnd = blade.GetComponent<SpriteRenderer>();
+        a.blade_spr_rnd = blade.AddComponent<SpriteRenderer>();
         a.point = Obj("point", go.transform, 1.6f).transform;
         a.blood = Obj("blood", go.transform);
         a.blood.SetActive(false);
@@ -91,23 +96,38 @@ public static class Level1
         a.isSpear = is_spear;
         return go;
     }
-    // An archer prefab: body, head, arms, bow and arrow; hp and reward as given.
-    public static GameObject Archer(string name, float hp, int reward)
+    // An enemy prefab: its hp, death and attack script, a body and the platform it stands on.
+    public static E_hp Enemy(string name, E_hp.types_of_enemies type, Type attack)
     {
-        GameObject go = Host.Prefab(name, typeof(Animator), typeof(E_hp), typeof(E_dead), typeof(EnemyAimingD));
-        E_dead dead = go.GetComponent<E_dead>();
-        EnemyAimingD aim = go.GetComponent<EnemyAimingD>();
-        E_hp e = go.GetComponent<E_hp>();
-        e.enemy_type = E_hp.types_of_enemies.archer;
-        e.hp = hp;
-        e.anim = go.GetComponent<Animator>();
-        GameObject body = Part("body", go.transform, 0, 1.5f, 1.2f, 3, "Enemy");
-        GameObject head = Part("head", body.transform, 0, 2.1f, 1.2f, 1.2f, "Enemy");
-        head.AddComponent<HingeJoint2D>();
-        body.AddComponent<E_criticalPoint>().damage_multiplier = 1;
-        head.AddComponent<E_criticalPoint>().damage_multiplier = 2;
-        body.GetComponent<E_criticalPoint>().hp = head.GetComponent<E_criticalPoint>().hp = e;
+        E_hp e = Host.Prefab(name, typeof(Animator), typeof(E_hp), typeof(E_dead), attack).GetComponent<E_hp>();
+        e.enemy_type = type;
+        e.hp = 10;
+        e.anim = e.GetComponent<Animator>();
+        GameObject body = Part("body", e.transform, 0, 1.5f, 1.2f, 3, "Enemy");
+        body.AddComponent<E_criticalPoint>().hp = e;
+        body.GetComponent<E_criticalPoint>().damage_multiplier = 1;
         e.body_trs = body.transform;
+        e.body_sprites = new[] { body.GetComponent<SpriteRenderer>() };
+        E_dead dead = e.GetComponent<E_dead>();
+        dead.body_rgd = body.GetComponent<Rigidbody2D>();
+        dead.rgd_bodies = new[] { dead.body_rgd };
+        dead.hinge_joins = new HingeJoint2D[0];
+        dead.money_reward = 1;
+        dead.enemy_platform = Add<EnemyPlatform>("platform", e.transform);
+        dead.enemy_platform.e_dead = dead;
+        return e;
+    }
+
+    // An archer prefab: body, head, arms, bow and arrow.
+    public static GameObject Archer(string name)
+    {
+        E_hp e = Enemy(name, E_hp.types_of_enemies.archer, typeof(EnemyAimingD));
+        EnemyAimingD aim = e.GetComponent<EnemyAimingD>();
+        GameObject body = e.body_trs.gameObject;
+        GameObject head = Part("head", e.body_trs, 0, 2.1f, 1.2f, 1.2f, "Enemy");
+        head.AddComponent<HingeJoint2D>();
+        head.AddComponent<E_criticalPoint>().damage_multiplier = 2;
+        head.GetComponent<E_criticalPoint>().hp = e;
         e.body_sprites = new[] { body.GetComponent<SpriteRenderer>(), head.GetComponent<SpriteRenderer>() };
         aim.R_arm = aim.L_arm = Obj("arm", body.transform, -0.3f, 0.8f).transform;
         aim.R_arm_part = Part("R_arm_part", aim.R_arm, 0, -0.5f, 0.2f, 0.2f, "Untagged").transform;
@@ -118,18 +138,15 @@ public static class Level1
         aim.bowstring = aim.bow.gameObject.AddComponent<LineRenderer>();
         aim.bowstring.positionCount = 3;
         aim.bow_point = aim.bow;
-        aim.arrow = Part("arrow", go.transform, -2.6f, 2.3f, 0.2f, 0.2f, "Untagged");
+        aim.arrow = Part("arrow", e.transform, -2.6f, 2.3f, 0.2f, 0.2f, "Untagged");
         aim.bullet = arrow;
         aim.minShotDelay = 1;
         aim.maxShotDelay = 2;
         Fill(aim);
-        dead.body_rgd = body.GetComponent<Rigidbody2D>();
+        E_dead dead = e.GetComponent<E_dead>();
         dead.rgd_bodies = new[] { dead.body_rgd, head.GetComponent<Rigidbody2D>() };
         dead.hinge_joins = new[] { head.GetComponent<HingeJoint2D>() };
-        dead.money_reward = reward;
-        dead.enemy_platform = Add<EnemyPlatform>("platform", go.transform);
-        dead.enemy_platform.e_dead = dead;
-        return go;
+        return e.gameObject;
     }
 
     public static void Build(string data_path)
@@ -154,7 +171,7 @@ public static class Level1
         arrow = Missile("e_arrow", "e_arrow", 3.9f, 10, 0, false);
         spear_prefab = Missile("spear_0", "Arrow", 4, 10, 0, true);
         Host.SetResource("Prefabs/Spears/spear_0", spear_prefab);
-        archer = Archer("archer", 10, 1);
+        archer = Archer("archer");
 
         Transform root = Scenes.Obj("level1").transform;
         GameObject cam = Obj("Main Camera", root, 0, 0, typeof(Camera));
@@ -162,11 +179,7 @@ public static class Level1
         cam.transform.position = new Vector3(0, 0, -10);
         cam.GetComponent<Camera>().orthographicSize = 12;
         Add<UnityEngine.EventSystems.EventSystem>("EventSystem", root);
-        BoxCollider2D destroyer = Add<BoxCollider2D>("ObjectDestroyer", root);
-        destroyer.gameObject.AddComponent<ObjectDestroyer>();
-        destroyer.transform.position = new Vector3(0, -40);
-        destroyer.size = new Vector2(400, 2);
-        destroyer.isTrigger = true;
+        Zone("ObjectDestroyer", root, 0, -40, 400, 2).gameObject.AddComponent<ObjectDestroyer>();
         Transform canvas = Obj("Canvas", root).transform;
         Fill(Add<Effects>("Effects", root));
         Fill(Add<SoundEffects>("SoundEffects", root));
