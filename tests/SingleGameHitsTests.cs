@@ -71,6 +71,7 @@ public class SingleGameHitsTests : GameTest
         Fly(ice, At(frozen, "body"));
         Assert.False(frozen.isDead);
         Assert.Equal(E_hp.states.frozen, frozen.current_state);
+        Assert.True(frozen.GetComponent<EnemyAimingD>().is_frozen);
         Assert.Equal("ice_body_sprites_0", frozen.body_sprites[0].sprite.name);
         Fly(spear_prefab, At(frozen, "head"));
         Assert.True(frozen.isDead);

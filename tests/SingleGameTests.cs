@@ -31,7 +31,7 @@ public static class Level1
     }
 
     // A body part: a kinematic body with a box.
-    public static GameObject Part(string name, Transform parent, float x, float y, float w, float h, string tag)
+    public static GameObject Part(string name, Transform parent, float x, float y, float w = 0.2f, float h = 0.2f, string tag = "Untagged")
     {
         GameObject go = Obj(name, parent, x, y, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer));
         go.GetComponent<BoxCollider2D>().size = new Vector2(w, h);
@@ -96,6 +96,7 @@ public static class Level1
         a.isSpear = is_spear;
         return go;
     }
+
     // An enemy prefab: its hp, death and attack script, a body and the platform it stands on.
     public static E_hp Enemy(string name, E_hp.types_of_enemies type, Type attack)
     {
@@ -130,15 +131,15 @@ public static class Level1
         head.GetComponent<E_criticalPoint>().hp = e;
         e.body_sprites = new[] { body.GetComponent<SpriteRenderer>(), head.GetComponent<SpriteRenderer>() };
         aim.R_arm = aim.L_arm = Obj("arm", body.transform, -0.3f, 0.8f).transform;
-        aim.R_arm_part = Part("R_arm_part", aim.R_arm, 0, -0.5f, 0.2f, 0.2f, "Untagged").transform;
+        aim.R_arm_part = Part("R_arm_part", aim.R_arm, 0, -0.5f).transform;
         aim.R_arm_part.gameObject.AddComponent<HingeJoint2D>();
-        aim.L_arm_part = aim.bow = Part("bow", body.transform, -1.4f, 0.8f, 0.2f, 0.2f, "Untagged").transform;
+        aim.L_arm_part = aim.bow = Part("bow", body.transform, -1.4f, 0.8f).transform;
         aim.R_arm_spr_rnd = aim.R_arm_part.GetComponent<SpriteRenderer>();
         aim.head = head.transform;
         aim.bowstring = aim.bow.gameObject.AddComponent<LineRenderer>();
         aim.bowstring.positionCount = 3;
         aim.bow_point = aim.bow;
-        aim.arrow = Part("arrow", e.transform, -2.6f, 2.3f, 0.2f, 0.2f, "Untagged");
+        aim.arrow = Part("arrow", e.transform, -2.6f, 2.3f);
         aim.bullet = arrow;
         aim.minShotDelay = 1;
         aim.maxShotDelay = 2;
@@ -220,8 +221,8 @@ public static class Level1
         game.player = player;
         GameObject body = Part("body", player.transform, 0, 1, 1.2f, 3, "Player");
         GameObject head = Part("head", body.transform, 0, 2, 1, 1, "Player");
-        GameObject arm = Part("r_arm_part", body.transform, 0.5f, 0.5f, 0.2f, 0.2f, "Untagged");
-        spear = Part("spear", arm.transform, 0.5f, 0, 0.2f, 0.2f, "Untagged");
+        GameObject arm = Part("r_arm_part", body.transform, 0.5f, 0.5f);
+        spear = Part("spear", arm.transform, 0.5f, 0);
         player_hp = Fill(player.GetComponent<PlayerHPD>());
         player_hp.hp = 20;
         player_hp.body_trs = body.transform;
