@@ -141,6 +141,11 @@ public class ScoreController : MonoBehaviour
     public RectTransform share_right;
     public RectTransform new_high_score;
 
+    void ShowShareButton()
+    {
+        share_button.SetActive(true);
+    }
+
 
 
 

@@ -360,5 +360,7 @@ public class SingleGameTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("total_money_earned"));
         Assert.Equal(51, PlayerPrefs.GetInt("money_count"));
         Assert.Equal(51, PlayerInventory.money_count);
+        Host.Run(1);
+        Assert.True(score.share_button.activeSelf);
     }
 }
