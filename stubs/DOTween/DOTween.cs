@@ -101,14 +101,6 @@ namespace DG.Tweening
         }
     }
 
-    public static class DOTween
-    {
-        public static int Kill(object target_or_id, bool complete = false)
-        {
-            return TweenRunner.Kill(target_or_id, complete);
-        }
-    }
-
     public static class ShortcutExtensions
     {
         static Tweener To(object target, float duration, System.Func<System.Action<float>> make)

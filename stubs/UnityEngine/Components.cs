@@ -9,10 +9,6 @@ namespace UnityEngine
     {
     }
 
-    public class Material : Object
-    {
-    }
-
     public class AudioClip : Object
     {
         public float length = 1f;
@@ -28,15 +24,12 @@ namespace UnityEngine
         public bool enabled = true;
         public int sortingOrder;
         public string sortingLayerName = "Default";
-        public Material material;
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
     }
 
     public class LineRenderer : Renderer
@@ -44,8 +37,6 @@ namespace UnityEngine
         public Vector3[] positions = new Vector3[0];
         public float startWidth = 1;
         public float endWidth = 1;
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
 
         public int positionCount
         {
@@ -85,10 +76,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1;
-        public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
         public bool isPlaying { get; private set; }
         public bool paused;
 
@@ -108,17 +95,6 @@ namespace UnityEngine
         {
             isPlaying = false;
             paused = true;
-        }
-
-        public void UnPause()
-        {
-            isPlaying = paused || isPlaying;
-            paused = false;
-        }
-
-        public void PlayOneShot(AudioClip one_shot)
-        {
-            Host.played_clips.Add(one_shot);
         }
 
         public static void PlayClipAtPoint(AudioClip played, Vector3 position)
@@ -143,11 +119,6 @@ namespace UnityEngine
             triggers.Add(name);
         }
 
-        public void ResetTrigger(string name)
-        {
-            triggers.Remove(name);
-        }
-
         public void SetBool(string name, bool value)
         {
             bools[name] = value;
@@ -159,17 +130,10 @@ namespace UnityEngine
         }
     }
 
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2
-    }
-
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
-        public Color backgroundColor = Color.black;
+        public Color backgroundColor;
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 

@@ -99,6 +99,7 @@ namespace UnityEngine
                         return t;
             return null;
         }
+
     }
 
     public sealed class GameObject : Object
@@ -193,11 +194,6 @@ namespace UnityEngine
             return transform.GetComponentsInChildren<T>();
         }
 
-        public T[] GetComponents<T>()
-        {
-            return transform.GetComponents<T>();
-        }
-
         public void SendMessage(string method_name)
         {
             World.SendMessage(this, method_name, null, true);
@@ -211,11 +207,6 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             return World.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return World.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
@@ -244,11 +235,6 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public T[] GetComponents<T>()
-        {
-            return gameObject.components.Where(c => !c.destroyed).OfType<T>().ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentsInChildren<T>().FirstOrDefault();
@@ -273,17 +259,6 @@ namespace UnityEngine
             found.AddRange(t.gameObject.components.Where(c => !c.destroyed).OfType<T>());
             foreach (Transform child in t.children.ToArray())
                 Collect(child, found, include_inactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null)
-                    return c;
-            }
-            return default(T);
         }
 
         public void SendMessage(string method_name)
@@ -341,11 +316,6 @@ namespace UnityEngine
             World.invokes.RemoveAll(i => i.target == (object)this && i.method == method_name);
         }
 
-        public bool IsInvoking(string method_name)
-        {
-            return World.invokes.Any(i => i.target == (object)this && i.method == method_name);
-        }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return World.StartCoroutine(this, routine, null);
@@ -372,15 +342,6 @@ namespace UnityEngine
             World.coroutines.Remove(routine);
         }
 
-        public void StopAllCoroutines()
-        {
-            World.coroutines.RemoveAll(c => c.owner == this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class ScriptableObject : Object

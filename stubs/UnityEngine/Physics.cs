@@ -7,12 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D
-    {
-        Force,
-        Impulse
-    }
-
     public enum RigidbodyType2D
     {
         Dynamic,
@@ -55,12 +49,7 @@ namespace UnityEngine
 
         public void AddForce(Vector2 force)
         {
-            AddForce(force, ForceMode2D.Force);
-        }
-
-        public void AddForce(Vector2 force, ForceMode2D mode)
-        {
-            velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
+            velocity += force / mass * Time.fixedDeltaTime;
         }
 
         public void AddTorque(float torque)
@@ -72,11 +61,6 @@ namespace UnityEngine
         public void MoveRotation(float angle)
         {
             rotation = angle;
-        }
-
-        public void MovePosition(Vector2 p)
-        {
-            position = p;
         }
 
         // A body held by an enabled hinge stays where its joint holds it.
@@ -94,7 +78,6 @@ namespace UnityEngine
 
     public class Joint2D : Behaviour
     {
-        public Rigidbody2D connectedBody;
     }
 
     public class HingeJoint2D : Joint2D
@@ -251,7 +234,6 @@ namespace UnityEngine
         public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
         public float fraction { get; internal set; }
-        public float distance { get; internal set; }
         public Collider2D collider { get; internal set; }
         public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 
@@ -275,7 +257,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
         public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
@@ -319,7 +300,6 @@ namespace UnityEngine
         static RaycastHit2D[] Cast(Vector2 a, Vector2 b, float pad, int layer_mask)
         {
             List<RaycastHit2D> hits = new List<RaycastHit2D>();
-            float length = Vector2.Distance(a, b);
             foreach (Collider2D c in World.LiveColliders())
             {
                 if ((layer_mask & (1 << c.gameObject.layer)) == 0)
@@ -327,7 +307,7 @@ namespace UnityEngine
                 if (c.Intersect(a, b, pad, out float f))
                 {
                     Vector2 p = a + (b - a) * f;
-                    hits.Add(new RaycastHit2D { collider = c, fraction = f, distance = f * length, point = p, normal = (a - b).normalized });
+                    hits.Add(new RaycastHit2D { collider = c, fraction = f, point = p, normal = (a - b).normalized });
                 }
             }
             return hits.OrderBy(h => h.fraction).ToArray();
@@ -366,8 +346,8 @@ namespace UnityEngine
                     }
                     else
                     {
-                        Notify(a, ra, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a });
-                        Notify(b, rb, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b });
+                        Notify(a, ra, "OnCollisionEnter2D", new Collision2D { collider = b });
+                        Notify(b, rb, "OnCollisionEnter2D", new Collision2D { collider = a });
                     }
                 }
             }

@@ -38,8 +38,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Escape = 27,
-        Space = 32
+        Escape = 27
     }
 
     public static class Input
@@ -85,8 +84,6 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11
     }
@@ -139,7 +136,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value); }
 
         public static int GetInt(string key, int default_value = 0)
         {
@@ -151,11 +147,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : default_value;
         }
 
-        public static string GetString(string key, string default_value = "")
-        {
-            return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : default_value;
-        }
-
         public static bool HasKey(string key)
         {
             return Values.ContainsKey(key);
@@ -164,12 +155,6 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
             Save();
         }
 

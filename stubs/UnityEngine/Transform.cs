@@ -1,11 +1,10 @@
 // Stand-in for the engine's Transform: a parent/child tree with position, rotation and scale in
 // local and world space.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parent_t;
         internal readonly List<Transform> children = new List<Transform>();
@@ -44,11 +43,6 @@ namespace UnityEngine
                 if (c.name == name)
                     return c;
             return null;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToArray().GetEnumerator();
         }
 
         public void SetParent(Transform new_parent)
@@ -100,12 +94,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return parent_t == null ? localScale : Vector3.Scale(parent_t.lossyScale, localScale); }
@@ -140,11 +128,6 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z)
         {
             Rotate(new Vector3(x, y, z));
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
         }
     }
 }

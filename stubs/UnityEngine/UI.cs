@@ -5,7 +5,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition;
-        public Vector2 sizeDelta;
     }
 }
 
@@ -21,7 +20,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
@@ -32,16 +30,10 @@ namespace UnityEngine.UI
 
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
     }
 
     public class Button : Selectable
     {
-    }
-
-    public class Toggle : Selectable
-    {
-        public bool isOn;
     }
 }
 
