@@ -211,7 +211,7 @@ public class EnemySpearmanAiming : MonoBehaviour
         is_Dead = true;
         // Cancels a pending aim so no new throw starts after death.
         CancelInvoke("FindAngleAndPower");
-        CancelInvoke("LaunchingArrow");
+        CancelInvoke("LaunchSpear");
 		Invoke("ReleaseSpearAfterDeath", Random.Range(0.1f, 0.3f));
     }
 	
