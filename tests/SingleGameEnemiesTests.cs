@@ -112,7 +112,7 @@ public class SingleGameEnemiesTests : GameTest
     }
 
     [Fact]
-    public void Mages_shield_or_teleport_from_a_coming_spear_and_their_fireball_reaches_the_player()
+    public void Mages_shield_or_teleport_from_a_coming_spear_and_their_fireball_blasts_the_player()
     {
         Build(data_path);
         Host.Run(0.1f);
@@ -133,10 +133,14 @@ public class SingleGameEnemiesTests : GameTest
         Assert.NotEqual(-4, jumper.transform.position.y);
         Assert.NotNull(GameObject.Find("teleport_start_particles(Clone)"));
 
+        GameObject blast = jumper.GetComponent<E_mageAttack>().fireball.GetComponent<FireballController>().explosion;
+        blast.AddComponent<CircleCollider2D>().isTrigger = true;
+        blast.AddComponent<Explosion>();
         jumper.SendMessage("Attack");
         Host.Run(2.5f);
         Assert.NotNull(GameObject.Find("explosion(Clone)"));
         Assert.Null(GameObject.Find("fireball(Clone)"));
+        Assert.True(player_hp.isDead);
     }
 
     [Fact]

@@ -87,7 +87,7 @@ public class SingleGameHitsTests : GameTest
     }
 
     [Fact]
-    public void Fire_and_poison_kill_over_time_an_explosion_spares_the_spear_and_an_instant_kill_flies_on()
+    public void Fire_and_poison_kill_over_time_an_explosion_blasts_the_enemy_and_an_instant_kill_flies_on()
     {
         Build(data_path);
         player_hp.hp = 1000;
@@ -110,11 +110,16 @@ public class SingleGameHitsTests : GameTest
 
         Player_statistics.headshots_in_row = 1;
         E_hp target = Spawn(archer, 12, -9.74f);
-        GameObject bomb = Fly(Missile("bomb", "Arrow", 4, 10, 4, true), At(target, "body"));
+        GameObject bomb_prefab = Missile("bomb", "Arrow", 4, 10, 4, true);
+        GameObject blast = bomb_prefab.GetComponent<ArrowControllerD>().explosion;
+        blast.AddComponent<CircleCollider2D>().isTrigger = true;
+        blast.AddComponent<Explosion>();
+        GameObject bomb = Fly(bomb_prefab, At(target, "body"));
         Assert.False(bomb);
         Assert.NotNull(GameObject.Find("explosion(Clone)"));
-        Assert.Equal(10, target.hp);
-        Assert.Equal(1, Player_statistics.headshots_in_row);
+        Host.Run(0.1f);
+        Assert.True(target.isDead);
+        Assert.Equal(0, Player_statistics.headshots_in_row);
 
         target.hp = 100;
         GameObject killer = Fly(Missile("killer", "Arrow", 4, 10, 6, true), At(target, "body"));
