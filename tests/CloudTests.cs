@@ -124,14 +124,7 @@ public class CloudTests : GameTest
         // A pack bought on iOS goes to the keychain.
         Store.Paid = true;
         Application.platform = RuntimePlatform.IPhonePlayer;
-        try
-        {
-            Unity_PurchaseButtonController.Instance.Buttton_Buy5000coins();
-        }
-        finally
-        {
-            Application.platform = RuntimePlatform.Android;
-        }
+        Unity_PurchaseButtonController.Instance.Buttton_Buy5000coins();
         Assert.Equal("5950", Keychain.GetValue("countCoins"));
         Assert.Equal(5950f, PlayerPrefs.GetFloat("local_savedCoins"));
         Assert.Equal(5000, PlayerPrefs.GetInt("money_count"));

@@ -25,6 +25,7 @@ namespace UnityEngine
             World.Clear();
             Directory.CreateDirectory(data_path);
             Application.persistentDataPath = data_path;
+            Application.platform = RuntimePlatform.Android;
             PlayerPrefs.Reload();
             Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.timeScale = 1;
