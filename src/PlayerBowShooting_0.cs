@@ -154,11 +154,11 @@ public class PlayerBowShooting_0 : MonoBehaviour {
 	{
 
 		fingerVector = pos1 - pos2;
-		fingerVector.Normalize();
 
 		if(previous_fingerVector == fingerVector)
 			return;
-		
+
+		fingerVector.Normalize();
 		
 		vDistance = Vector2.ClampMagnitude (pos1 - pos2, 6.0f);//Вектор длиной 6.0f
 		power = vDistance.magnitude * 142f;

@@ -270,6 +270,8 @@ public class Tutorial : MonoBehaviour
 
             if (objectsWithTag[i].GetComponent<TutorialArrowController>().isFollowTrajectory)
             {
+                // Marked as stuck, so its OnDestroy does not report a miss for the player.
+                objectsWithTag[i].GetComponent<TutorialArrowController>().SetStack(true);
                 Destroy(objectsWithTag[i]);
             }
         }

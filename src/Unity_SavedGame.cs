@@ -366,6 +366,7 @@ public class Unity_SavedGame : MonoBehaviour
             PlayerPrefs.SetFloat(_Local_CountSavedCoins, val);
             // The cast drops any fraction of the difference.
             PlayerInventory.money_count += (int)local_deltaVal;
+            PlayerPrefs.SetInt("money_count", PlayerInventory.money_count);
 
             if (SceneManager.GetActiveScene().name == "MainMenu")
             {

@@ -38,6 +38,7 @@ public class LaunchTests : GameTest
         Host.Run(2);
         Assert.True(Unity_SavedGame.Instance._is_AuthenticateLogin);
         Assert.Equal(350, PlayerInventory.money_count);
+        Assert.Equal(350, PlayerPrefs.GetInt("money_count"));
         Assert.Equal(300f, PlayerPrefs.GetFloat("local_savedCoins"));
         Assert.Equal("Launch", SceneManager.GetActiveScene().name);
 

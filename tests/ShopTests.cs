@@ -370,6 +370,9 @@ public class ShopTests : GameTest
 
         Host.Mouse(0, TouchPhase.Began, new Vector3(1000, 540, 0));
         Host.Frame();
+        // A pull that grows along one line: the string and the power follow it.
+        Host.Mouse(0, TouchPhase.Moved, new Vector3(850, 490, 0));
+        Host.Frame();
         Host.Mouse(0, TouchPhase.Moved, new Vector3(700, 440, 0));
         Host.Frame();
         float angle = Mathf.Atan2(1, 3) * Mathf.Rad2Deg;

@@ -291,6 +291,7 @@ public class TutorialTests : GameTest
         Host.Mouse(0, TouchPhase.Began, screen);
         Host.Frame();
         Assert.Empty(Flying());
+        Assert.Equal("", tutorial.enemy_text.text);
         Assert.False(tutorial.hand.activeSelf);
         Assert.Same(enemy, tutorial.enemy_instance);
         Host.Mouse(0, TouchPhase.Ended, screen);
