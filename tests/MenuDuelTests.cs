@@ -196,5 +196,13 @@ public class MenuDuelTests : GameTest
         Host.Run(2.4f);
         Assert.True(EnemiesAt(18) == 1 && EnemiesAt(-18) == 1);
         Assert.Empty(GameObject.FindGameObjectsWithTag("Arrow"));
+
+        // The menu is left within two seconds of a death: the spawner is gone, and no archer follows.
+        GameObject.FindGameObjectsWithTag("Respawn")[0].GetComponent<ME_HP>().TakeDamage(100);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("level1");
+        Host.Run(2.1f);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Respawn"));
+        Assert.IsType<MissingReferenceException>(Assert.Single(Host.errors));
+        Host.errors.Clear();
     }
 }

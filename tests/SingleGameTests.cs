@@ -320,6 +320,7 @@ public class SingleGameTests : GameTest
     {
         PlayerInventory.money_count = 50;
         PlayerPrefs.SetInt("money_count", 50);
+        GlobalVariables.aiming_tip = 2;
         Build(data_path);
         Host.Run(0.1f);
         E_hp first = Assert.Single(Enemies());
@@ -327,6 +328,7 @@ public class SingleGameTests : GameTest
 
         // Drag back and down-left: the throw goes up and right at about 11 degrees.
         Drag(1400, 600, -132.5f, -25.7f);
+        Assert.False(AimTips.instance.point_1.activeSelf);
         Assert.Contains("throw_spear", player.GetComponent<Animator>().triggers);
         player.SendMessage("LaunchSimpleSpear");
         Assert.False(spear.activeSelf);

@@ -89,6 +89,7 @@ namespace UnityEngine
 
         public static void Mouse(int button, TouchPhase phase, Vector3 position)
         {
+            Input.mouse_set = true;
             Input.mousePosition = position;
             Input.mouse_down[button] = phase == TouchPhase.Began;
             Input.mouse_held[button] = phase == TouchPhase.Began || phase == TouchPhase.Moved || phase == TouchPhase.Stationary;

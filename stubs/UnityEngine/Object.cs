@@ -215,9 +215,26 @@ namespace UnityEngine
         }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class Component : Object
     {
-        public GameObject gameObject { get; internal set; }
+        internal GameObject game_object;
+
+        // As in the engine, a destroyed component has no gameObject or transform to give.
+        public GameObject gameObject
+        {
+            get
+            {
+                if (destroyed)
+                    throw new MissingReferenceException("The " + GetType().Name + " has been destroyed but is still accessed.");
+                return game_object;
+            }
+            internal set { game_object = value; }
+        }
 
         public Transform transform { get { return gameObject.transform; } }
 

@@ -49,7 +49,18 @@ namespace UnityEngine
         internal static readonly bool[] mouse_up = new bool[3];
         internal static readonly HashSet<KeyCode> keys_down = new HashSet<KeyCode>();
 
-        public static Vector3 mousePosition { get; internal set; }
+        internal static bool mouse_set;
+        static Vector3 mouse_position;
+
+        // As on a phone, the first touch is also the mouse's button 0, unless the host set the mouse for the frame.
+        static bool FromTouch(int button) { return !mouse_set && touches_now.Length > 0 && button == 0; }
+        static TouchPhase Phase { get { return touches_now[0].phase; } }
+
+        public static Vector3 mousePosition
+        {
+            get { return FromTouch(0) ? (Vector3)touches_now[0].position : mouse_position; }
+            internal set { mouse_position = value; }
+        }
         public static int touchCount { get { return touches_now.Length; } }
         public static Touch[] touches { get { return (Touch[])touches_now.Clone(); } }
 
@@ -58,9 +69,9 @@ namespace UnityEngine
             return touches_now[index];
         }
 
-        public static bool GetMouseButtonDown(int button) { return mouse_down[button]; }
-        public static bool GetMouseButton(int button) { return mouse_held[button]; }
-        public static bool GetMouseButtonUp(int button) { return mouse_up[button]; }
+        public static bool GetMouseButtonDown(int button) { return FromTouch(button) ? Phase == TouchPhase.Began : mouse_down[button]; }
+        public static bool GetMouseButton(int button) { return FromTouch(button) ? Phase != TouchPhase.Ended && Phase != TouchPhase.Canceled : mouse_held[button]; }
+        public static bool GetMouseButtonUp(int button) { return FromTouch(button) ? Phase == TouchPhase.Ended || Phase == TouchPhase.Canceled : mouse_up[button]; }
         public static bool GetKeyDown(KeyCode key) { return keys_down.Contains(key); }
     }
 

@@ -228,6 +228,7 @@ namespace UnityEngine
             destroy_queue.Clear();
 
             Input.touches_now = new Touch[0];
+            Input.mouse_set = false;
             Array.Clear(Input.mouse_down, 0, 3);
             Array.Clear(Input.mouse_up, 0, 3);
             Input.keys_down.Clear();
@@ -392,7 +393,7 @@ namespace UnityEngine
                     Call(b, "OnDestroy");
                 }
                 Forget(c);
-                c.gameObject.components.Remove(c);
+                c.game_object.components.Remove(c);
             }
             else
             {
