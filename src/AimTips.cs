@@ -99,6 +99,8 @@ public class AimTips : MonoBehaviour
 
     public void CreateTrajectoryPoints()//создание на сцене точек траектории полета
     {
+        foreach (GameObject old_point in trajectoryPoints)
+            Destroy(old_point);
         trajectoryPoints.Clear();
         for (int i = 0; i < numOfTrajectoryPoints; i++)
         {
@@ -213,6 +215,7 @@ public class AimTips : MonoBehaviour
     public void ActivateRedLines()
     {
         use_red_line = true;
+        CreateTrajectoryPoints();
     }
     public void DeactivateRedLines()
     {

@@ -83,19 +83,21 @@ public class BowShield : MonoBehaviour
     void CollideWithArrow(Collider2D other)
     {
         spr.color = Color.white;
+        // A collider with no parent is the whole arrow.
+        Transform arrow_tr = other.transform.parent == null ? other.transform : other.transform.parent;
 
         if (is_reflects_arrows)
         {
             Instantiate(collition_effect_2, other.transform.position, other.transform.rotation);
-            other_rgb = other.transform.parent.GetComponent<Rigidbody2D>();
-            // The arrow's parent rigidbody has its velocity reversed and scaled by 0.9 to 1.1, so
+            other_rgb = arrow_tr.GetComponent<Rigidbody2D>();
+            // The arrow's rigidbody has its velocity reversed and scaled by 0.9 to 1.1, so
             // (10, 2) becomes somewhere between (-11, -2.2) and (-9, -1.8).
             other_rgb.velocity = -other_rgb.velocity * Random.Range(0.9f, 1.1f);
         }
         else
         {
             Instantiate(collition_effect, other.transform.position, other.transform.rotation);
-            Destroy(other.transform.parent.gameObject);
+            Destroy(arrow_tr.gameObject);
         }
 
         // After 0.2 seconds, Test returns the sprite to alpha 168 of 255.

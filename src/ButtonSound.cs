@@ -21,6 +21,7 @@ public class ButtonSound : MonoBehaviour
     public void PlaySoundAndLoadScene(string scene_to_load)
     {
         CancelInvoke("LoadScene");
+        CancelInvoke("ExitGame");
         PlaySound();
         target = scene_to_load;
         Invoke("LoadScene", clip_durection);

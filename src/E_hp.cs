@@ -150,6 +150,8 @@ public class E_hp : MonoBehaviour {
             birning_time = CurrentWeapon.instance.fire_damage_duration;
             return;
         }
+        if (current_state == states.frozen)
+            UnFreezeEnemy();
 
         current_state = states.on_fire;
         birning_time = CurrentWeapon.instance.fire_damage_duration;
@@ -193,6 +195,8 @@ public class E_hp : MonoBehaviour {
     {
         if (isDead == true)
             return;
+        if (current_state == states.poisoned)
+            UnPoisonEnemy();
 
         current_state = states.frozen;
         freezing_time = CurrentWeapon.instance.freezing_duration;
@@ -275,6 +279,8 @@ public class E_hp : MonoBehaviour {
 
         if (current_state == states.poisoned)
             return;
+        if (current_state == states.frozen)
+            UnFreezeEnemy();
 
         current_state = states.poisoned;
         poisoning_time = CurrentWeapon.instance.poison_damage_duration;

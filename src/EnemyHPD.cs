@@ -176,6 +176,8 @@ public class EnemyHPD : MonoBehaviour
     void BurnEnemy()
     {
         Debug.Log("BurnEnemy");
+        if (current_state == states.frozen)
+            UnFreezeEnemy();
         current_state = states.on_fire;
 
         birning_time = 2f;
@@ -265,6 +267,8 @@ public class EnemyHPD : MonoBehaviour
     void FreezeEnemy()
     {
         Debug.Log("FreezeEnemy");
+        if (current_state == states.poisoned)
+            UnPoisonEnemy();
         current_state = states.frozen;
         freezing_time = 40f;
         if (anim != null)
@@ -332,6 +336,8 @@ public class EnemyHPD : MonoBehaviour
     public void PoisonEnemy()
     {
         Debug.Log("FreezeEnemy");
+        if (current_state == states.frozen)
+            UnFreezeEnemy();
         current_state = states.poisoned;
         poisoning_time = 4f;
         poison.SetActive(true);

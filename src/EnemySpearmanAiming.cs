@@ -301,6 +301,9 @@ public class EnemySpearmanAiming : MonoBehaviour
     public void Freeze()
     {
         is_frozen = true;
+        // A pending aim is dropped; UnFreeze starts the cycle again.
+        CancelInvoke("FindAngleAndPower");
+        CancelInvoke("LaunchSpear");
         // Animator speed 0 pauses the throw animation mid-pose.
         anim.speed = 0f;
     }

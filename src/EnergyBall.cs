@@ -41,19 +41,21 @@ public class EnergyBall : MonoBehaviour
     void CollideWithArrow(Collider2D other)
     {
         spr.color = Color.white;
+        // A collider with no parent is the whole arrow.
+        Transform arrow_tr = other.transform.parent == null ? other.transform : other.transform.parent;
 
         if (is_reflects_arrows)
         {
             Instantiate(collition_effect_2, other.transform.position, other.transform.rotation);
-            other_rgb = other.transform.parent.GetComponent<Rigidbody2D>();
-            // Reversing the parent rigidbody's velocity with a factor of 0.9 to 1.1 sends the
+            other_rgb = arrow_tr.GetComponent<Rigidbody2D>();
+            // Reversing the arrow's rigidbody's velocity with a factor of 0.9 to 1.1 sends the
             // arrow back at a slightly varied speed.
             other_rgb.velocity = -other_rgb.velocity * Random.Range(0.9f, 1.1f);
         }
         else
         {
             Instantiate(collition_effect, other.transform.position, other.transform.rotation);
-            Destroy(other.transform.parent.gameObject);
+            Destroy(arrow_tr.gameObject);
         }
 
         Invoke("Test", 0.2f);

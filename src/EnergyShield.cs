@@ -29,6 +29,7 @@ public class EnergyShield : MonoBehaviour
     public Sprite reflecting_sprite;
 
     Rigidbody2D other_rgb;
+    Tween life_timer;
 
     void Start()
     {
@@ -56,7 +57,7 @@ public class EnergyShield : MonoBehaviour
         is_active = true;
         shield_coll.enabled = true;
 
-        DOVirtual.DelayedCall(life_time, () =>
+        life_timer = DOVirtual.DelayedCall(life_time, () =>
         {
             Deactivate();
         });
@@ -65,6 +66,8 @@ public class EnergyShield : MonoBehaviour
 
     public void Deactivate()
     {
+        // Closing early stops the timer, so it cannot close a later activation.
+        life_timer?.Kill();
         is_active = false;
         transform.DOScale(0f, 0.3f)
             .SetEase(Ease.InBack)
@@ -92,17 +95,19 @@ public class EnergyShield : MonoBehaviour
     {
         if (GlobalVariables.sound)
             AudioSource.PlayClipAtPoint(impact_sounds[Random.Range(0, impact_sounds.Length)], Vector3.zero);
+        // A collider with no parent is the whole arrow.
+        Transform arrow_tr = other.transform.parent == null ? other.transform : other.transform.parent;
 
         if (is_reflects_arrows)
         {
             Instantiate(collition_effect_2, other.transform.position, other.transform.rotation);
-            other_rgb = other.transform.parent.GetComponent<Rigidbody2D>();
+            other_rgb = arrow_tr.GetComponent<Rigidbody2D>();
             other_rgb.velocity = -other_rgb.velocity * Random.Range(0.9f, 1.1f);
         }
         else
         {
             Instantiate(collition_effect, other.transform.position, other.transform.rotation);
-            Destroy(other.transform.parent.gameObject);
+            Destroy(arrow_tr.gameObject);
         }
 
         // The collider stays on during the shrink tween, so arrows arriving then are still blocked

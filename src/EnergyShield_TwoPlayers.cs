@@ -29,6 +29,7 @@ public class EnergyShield_TwoPlayers : MonoBehaviour
     public Sprite reflecting_sprite;
 
     Rigidbody2D other_rgb;
+    Tween life_timer;
 
     /// <summary>
     /// Set on the second player's shield so that GetAngle measures from local -x instead of +x.
@@ -60,7 +61,7 @@ public class EnergyShield_TwoPlayers : MonoBehaviour
         is_active = true;
         shield_coll.enabled = true;
 
-        DOVirtual.DelayedCall(life_time, () =>
+        life_timer = DOVirtual.DelayedCall(life_time, () =>
         {
             Deactivate();
         });
@@ -76,7 +77,7 @@ public class EnergyShield_TwoPlayers : MonoBehaviour
         is_active = true;
         shield_coll.enabled = true;
 
-        DOVirtual.DelayedCall(life_time, () =>
+        life_timer = DOVirtual.DelayedCall(life_time, () =>
         {
             Deactivate();
         });
@@ -85,6 +86,8 @@ public class EnergyShield_TwoPlayers : MonoBehaviour
 
     public void Deactivate()
     {
+        // Closing early stops the timer, so it cannot close a later activation.
+        life_timer?.Kill();
         is_active = false;
         transform.DOScale(0f, 0.3f)
             .SetEase(Ease.InBack)
@@ -119,7 +122,7 @@ public class EnergyShield_TwoPlayers : MonoBehaviour
         if (is_reflects_arrows)
         {
             Instantiate(collition_effect_2, other.transform.position, other.transform.rotation);
-            other_rgb = other.transform.parent.GetComponent<Rigidbody2D>();
+            other_rgb = (other.transform.parent == null ? other.transform : other.transform.parent).GetComponent<Rigidbody2D>();
             other_rgb.velocity = -other_rgb.velocity * UnityEngine.Random.Range(0.9f, 1.1f);
         }
         else

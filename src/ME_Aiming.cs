@@ -92,6 +92,8 @@ public class ME_Aiming : MonoBehaviour
 		distance = power / 6f;
 		if(distance > 6f)
 			distance = 6f;
+		else if(distance < -6f)
+			distance = -6f;
 
 		startTime = Time.time;//начало цикла корутины
 

@@ -84,8 +84,9 @@ public class PauseGame : MonoBehaviour
 
     /// <summary>
     /// With true, it opens the pause layout but lets the game run for one more second before
-    /// freezing it; the delayed call is told to ignore the time scale, so its timer keeps running
-    /// whatever timeScale is. With false, it closes the layout exactly as Pause does.
+    /// freezing it, unless the layout was closed by then; the delayed call is told to ignore the
+    /// time scale, so its timer keeps running whatever timeScale is. With false, it closes the
+    /// layout exactly as Pause does.
     /// </summary>
     public void Pause_if_invitation(bool version)
     {
@@ -99,7 +100,8 @@ public class PauseGame : MonoBehaviour
             Time.timeScale = 1;
             DOVirtual.DelayedCall(1, () =>
             {
-                Time.timeScale = 0;
+                if (isPaused)
+                    Time.timeScale = 0;
             }, true);
         }
         else

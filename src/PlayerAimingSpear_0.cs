@@ -145,6 +145,7 @@ public class PlayerAimingSpear_0 : MonoBehaviour
 	{
 		CancelInvoke ("FindAngleAndPower");
 		CancelInvoke ("LaunchingArrow");
+		CancelInvoke ("ShowSpear");
 		Invoke ("ReleaseSpearAfterDeath", Random.Range (0.1f, 0.3f));
 	}
 }

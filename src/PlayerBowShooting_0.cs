@@ -279,7 +279,7 @@ public class PlayerBowShooting_0 : MonoBehaviour {
 	private void ResetBowString()
 	{
 		bowstring.SetPosition(0, new Vector3(-0.4f  , 1.38f , 0));
-		bowstring.SetPosition(1, new Vector3(-0.4f  , 0.1f  , 0));
+		bowstring.SetPosition(1, new Vector3(-0.4f  , -0.1f  , 0));
 		bowstring.SetPosition(2, new Vector3(-0.4f  , -1.38f , 0));
 	}
 

@@ -64,7 +64,7 @@ public class PlayerEquipment : MonoBehaviour {
     {
         if (SingleGameController_1.instance != null)
         {
-            SingleGameController_1.instance.is_helmet_on_player = true;
+            SingleGameController_1.instance.is_helmet_on_player = PlayerInventory.current_helmet_id != 0;
 
             if (PlayerInventory.current_helmet_id == 16)
             {

@@ -2,8 +2,9 @@
  * Moves a sword enemy in a straight line to a point just ahead of the player, then attacks in a
  * loop. Start picks walking with a shield and running without one; the tween's completion calls
  * StartAttack, which enables the sword collider and schedules RepeatAttack every second until the
- * player dies or KillEnemy cancels it. Shield, freeze and death events stop the tween with DOKill
- * and then restart or end movement, reading the shared E_hp state.
+ * player dies or KillEnemy, a freeze or a broken shield cancels it. Shield, freeze and death
+ * events stop the tween with DOKill and then restart or end movement, reading the shared E_hp
+ * state.
  */
 using UnityEngine;
 using DG.Tweening;
@@ -121,6 +122,8 @@ public class SwordsmanMove : MonoBehaviour {
 		// Cleared first so a second call returns early and a later UnFreeze picks Run.
 		with_shield = false;
 		this.transform.DOKill ();
+		// Run starts the attack again.
+		CancelInvoke ("RepeatAttack");
 		hp.anim.SetBool ("with_shield", false);
 		// A frozen enemy stays still; running resumes through UnFreeze instead.
 		if (hp.current_state != E_hp.states.frozen) {
@@ -137,6 +140,7 @@ public class SwordsmanMove : MonoBehaviour {
 
 	public void Freeze () {
 		StopMove ();
+		CancelInvoke ("RepeatAttack");
 	}
 
 	public void UnFreeze () {

@@ -49,7 +49,7 @@ public class TutoriaPlayerAiming : MonoBehaviour
         bowstring.SetPosition(2, new Vector3(-0.4f, -1.38f, 0));
 
         float d1 = Mathf.Abs(R_arm.transform.position.x - L_arm.transform.position.x);
-        float d2 = Mathf.Abs(transform.TransformPoint(L_arm.transform.position).x - transform.TransformPoint(bow_point.transform.position).x);
+        float d2 = Mathf.Abs(L_arm.transform.position.x - bow_point.transform.position.x);
         k = (d1 / d2);
     }
 
@@ -255,7 +255,7 @@ public class TutoriaPlayerAiming : MonoBehaviour
     void ResetBowString()
     {
         bowstring.SetPosition(0, new Vector3(-0.4f, 1.38f, 0));
-        bowstring.SetPosition(1, new Vector3(-0.4f, 0.1f, 0));
+        bowstring.SetPosition(1, new Vector3(-0.4f, -0.1f, 0));
         bowstring.SetPosition(2, new Vector3(-0.4f, -1.38f, 0));
     }
 

@@ -249,6 +249,7 @@ public class Tutorial : MonoBehaviour
         hand.transform.DOKill();
         is_hand_moving = false;
         CancelInvoke("Move_16_9");
+        CancelInvoke("ReleaseHand");
         CancelInvoke("StartTutorial");
 
         // Spawns only if the last enemy died, e.g. when the demo arrow killed it.

@@ -215,9 +215,9 @@ public class Unity_SavedGame : MonoBehaviour
 
             SavedGameMetadataUpdate.Builder builder;
             builder = new SavedGameMetadataUpdate.Builder();
-            // Only the played time and a timestamped description are updated; the data itself is
-            // built by Send_DATA.
-            builder = builder.WithUpdatedPlayedTime(TimeSpan.MinValue);
+            // Only the played time (kept as the opened game has it) and a timestamped description
+            // are updated; the data itself is built by Send_DATA.
+            builder = builder.WithUpdatedPlayedTime(_game.TotalTimePlayed);
             builder = builder.WithUpdatedDescription("Saved Game at " + DateTime.Now);
             updatedMetadata = builder.Build();
 
@@ -400,12 +400,12 @@ public class Unity_SavedGame : MonoBehaviour
 
     private void Start_BuffCoinsPlayerPref()// Метод, который запускиается в конце открытия записи гугловских данных, далее,узнает,требуется ли закидывать данные в облако
     {
-        // A pending total is pushed only when it is above 0 and sign-in has succeeded. A missing
-        // buffer key is created as 0.
+        // A pending total is pushed only when it is above 0, sign-in has succeeded and no purchase
+        // write follows in SavedGameLoaded. A missing buffer key is created as 0.
         if (PlayerPrefs.HasKey(_BuffLocal_CountSavedCoins))
         {
             float value = PlayerPrefs.GetFloat(_BuffLocal_CountSavedCoins);
-            if (value > 0 && _is_Authenticate)
+            if (value > 0 && _is_Authenticate && !is_buy)
             {
                 Saved_GameInCloud(value);
             }

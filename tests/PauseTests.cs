@@ -159,5 +159,10 @@ public class PauseTests : GameTest
         Assert.Equal(0, Time.timeScale);
         pause.Pause_if_invitation(false);
         AssertPaused(false, 1);
+        // Closed within the second: time goes on.
+        pause.Pause_if_invitation(true);
+        pause.Pause_if_invitation(false);
+        Host.Run(1.1f);
+        Assert.Equal(1, Time.timeScale);
     }
 }

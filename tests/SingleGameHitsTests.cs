@@ -108,6 +108,14 @@ public class SingleGameHitsTests : GameTest
         Assert.NotNull(GameObject.Find("poison_dead(Clone)"));
         Assert.NotNull(GameObject.Find("poison_bullets(Clone)"));
 
+        // Fire thaws a frozen enemy before it burns.
+        E_hp thawed = Spawn(archer, 16, -9.74f);
+        thawed.hp = 100;
+        Fly(Missile("ice_spear", "Arrow", 4, 10, 2, true), At(thawed, "body"));
+        Fly(Missile("fire_spear", "Arrow", 4, 10, 1, true), At(thawed, "body"));
+        Assert.Equal(E_hp.states.on_fire, thawed.current_state);
+        Assert.True(thawed.anim.enabled && !thawed.GetComponent<EnemyAimingD>().is_frozen);
+
         Player_statistics.headshots_in_row = 1;
         E_hp target = Spawn(archer, 12, -9.74f);
         GameObject bomb_prefab = Missile("bomb", "Arrow", 4, 10, 4, true);
@@ -125,6 +133,30 @@ public class SingleGameHitsTests : GameTest
         GameObject killer = Fly(Missile("killer", "Arrow", 4, 10, 6, true), At(target, "body"));
         Assert.True(target.isDead);
         Assert.Null(killer.transform.parent);
+    }
+
+    [Fact]
+    public void A_swordsman_out_of_reach_attacks_once_a_second_through_a_broken_shield_and_none_while_frozen()
+    {
+        Build(data_path);
+        spawner.archer = Host.Prefab("idle");
+        Host.Run(0.1f);
+        E_hp swordsman = Spawn(Swordsman("shield", 30), player.transform.position.x + 8, -9.75f);
+        swordsman.GetComponentInChildren<SwordController>().transform.localPosition = new Vector3(4, 0, 0);
+        System.Func<float, int> attacks = seconds =>
+        {
+            int before = swordsman.anim.triggers.Count(t => t.StartsWith("attack"));
+            Host.Run(seconds);
+            return swordsman.anim.triggers.Count(t => t.StartsWith("attack")) - before;
+        };
+        Host.Run(6);
+        swordsman.GetComponent<SwordsmanMove>().BreakShield();
+        Assert.InRange(attacks(4), 3, 5);
+        swordsman.InstantlyFreezeEnemy();
+        Assert.Equal(0, attacks(1.9f));
+        Host.Run(0.2f);
+        Assert.InRange(attacks(3), 2, 4);
+        Assert.False(player_hp.isDead);
     }
 
     [Fact]

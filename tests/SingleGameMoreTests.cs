@@ -70,7 +70,12 @@ public class SingleGameMoreTests : GameTest
         Assert.Null(s.GetComponent<EnemySpearmanAiming>().spear.transform.parent);
         Assert.Equal(0, Throws(s, 3));
 
+        // Frozen for half a second while his first aim waits: one throw chain goes on, not two.
         E_hp other = Spawn(Spearman(), 6, -9.74f);
+        CurrentWeapon.instance.freezing_duration = 0.5f;
+        other.hp = 100;
+        Fly(Missile("ice_spear", "Arrow", 4, 10, 2, true), At(other, "body"));
+        Assert.True(Throws(other, 8) <= 4);
         Assert.True(Throws(other, 3) > 0);
         player_hp.hp = 10;
         Fly(arrow, At(player.transform, "head"), -30);

@@ -104,17 +104,17 @@ public class SkillsTests : GameTest
         Host.Run(2 * Host.FrameTime);
     }
 
-    // An enemy arrow flying left from at.
-    static Rigidbody2D Arrow(Vector3 at)
+    // An enemy arrow flying left from at; whole: its own collider, with no child.
+    static Rigidbody2D Arrow(Vector3 at, bool whole = false)
     {
         GameObject arrow = Scenes.Obj("EnemyArrow", null, typeof(Rigidbody2D));
         arrow.transform.position = at;
         Rigidbody2D body = arrow.GetComponent<Rigidbody2D>();
         body.gravityScale = 0;
         body.velocity = new Vector2(-20, 0);
-        GameObject tip = Scenes.Obj("Tip", arrow.transform, typeof(BoxCollider2D));
+        GameObject tip = whole ? arrow : Scenes.Obj("Tip", arrow.transform);
+        tip.AddComponent<BoxCollider2D>().isTrigger = true;
         tip.tag = "e_arrow";
-        tip.GetComponent<BoxCollider2D>().isTrigger = true;
         arrow.SetActive(true);
         return body;
     }
@@ -154,6 +154,9 @@ public class SkillsTests : GameTest
         skills.Shield1();
         Assert.True(energy.is_active);
         Assert.Equal(3, energy.current_hp);
+        // The first activation's timer no longer closes it.
+        Host.Run(1.5f);
+        Assert.True(energy.is_active);
     }
 
     [Fact]
@@ -225,7 +228,7 @@ public class SkillsTests : GameTest
             Host.Run(0.3f);
             for (int i = 0; i < 4; i++)
             {
-                Rigidbody2D arrow = Arrow(new Vector3(6, 0, 0));
+                Rigidbody2D arrow = Arrow(new Vector3(6, 0, 0), i == 3);
                 Host.Run(0.4f);
                 Assert.True(skill == 4 ? arrow.velocity.x > 17 : arrow == null);
             }

@@ -296,6 +296,14 @@ public class TutorialTests : GameTest
         Assert.Same(enemy, tutorial.enemy_instance);
         Host.Mouse(0, TouchPhase.Ended, screen);
         Host.Frame();
+
+        // A press just before the demo's release stops the release and its rerun too.
+        Host.Run(9.15f);
+        Host.Mouse(0, TouchPhase.Began, screen);
+        Host.Frame();
+        Host.Run(2.5f);
+        Assert.Empty(Flying());
+        Assert.False(tutorial.hand.activeSelf);
     }
 
     string Miss()

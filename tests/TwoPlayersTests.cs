@@ -336,14 +336,24 @@ public class TwoPlayersTests : GameTest
     {
         Build(3, 3);
         EnergyShield_TwoPlayers shield = p2.energy_shield;
+        shield.hp = 3;
         shield.ActivateImmediately();
         Drag(Aim(0, p1, p2.body.position));
         GameObject s = Release(p1);
         Host.Run(0.6f);
         Assert.False(s);
         Assert.False(p2.is_Dead);
-        Assert.Equal(1, shield.current_hp);
+        Assert.Equal(2, shield.current_hp);
         shield.MakeReflecting();
+        // An arrow that is its own collider is sent back too.
+        GameObject whole = Host.Prefab("arrow", typeof(Rigidbody2D), typeof(BoxCollider2D));
+        whole.tag = "e_arrow";
+        C<BoxCollider2D>(whole).isTrigger = true;
+        C<Rigidbody2D>(whole).gravityScale = 0;
+        Rigidbody2D sent = C<Rigidbody2D>(Object.Instantiate(whole, p2.body.position + new Vector3(-6, 0, 0), Quaternion.identity));
+        sent.velocity = new Vector2(20, 0);
+        Host.Run(0.3f);
+        Assert.True(sent.velocity.x < -17);
         Drag(Aim(0, p1, p2.body.position));
         Release(p1);
         Host.Run(1);

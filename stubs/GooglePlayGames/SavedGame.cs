@@ -26,6 +26,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
     {
         string Filename { get; }
         string Description { get; }
+        TimeSpan TotalTimePlayed { get; }
     }
 
     public class SavedGameMetadataUpdate
@@ -36,7 +37,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
         {
             private string description;
 
-            // The stand-in keeps no played time.
+            // The stand-in keeps no played time: every saved game reports zero.
             public Builder WithUpdatedPlayedTime(TimeSpan played_time)
             {
                 return this;
@@ -70,6 +71,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
         {
             public string Filename { get; set; }
             public string Description { get; set; }
+            public TimeSpan TotalTimePlayed { get; set; }
         }
 
         private static string PathOf(string filename)
