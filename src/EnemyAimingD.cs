@@ -292,6 +292,9 @@ public class EnemyAimingD : MonoBehaviour
     public void Freeze()
     {
         is_frozen = true;
+        // A pending aim is dropped; UnFreeze starts the cycle again.
+        CancelInvoke("FindAngleAndPower");
+        CancelInvoke("LaunchingArrow");
     }
 
     public void UnFreeze()

@@ -235,6 +235,9 @@ public class PlayerHPD : MonoBehaviour
 
         else
         {
+            if (current_state == states.frozen)
+                UnFreezeEnemy();
+
             current_state = states.on_fire;
 
             birning_time = 2;
@@ -297,6 +300,9 @@ public class PlayerHPD : MonoBehaviour
 
     void FreezeEnemy()
     {
+        if (current_state == states.poisoned)
+            UnPoisonEnemy();
+
         current_state = states.frozen;
 
         freezing_time = 2;
@@ -373,6 +379,9 @@ public class PlayerHPD : MonoBehaviour
             
         else
         {
+            if (current_state == states.frozen)
+                UnFreezeEnemy();
+
             current_state = states.poisoned;
 
             poisoning_time = 1;

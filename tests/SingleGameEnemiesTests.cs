@@ -196,8 +196,17 @@ public class SingleGameEnemiesTests : GameTest
         Assert.Equal(2, Player_statistics.apples_count);
         Assert.Equal("9", inventory.money_count_text.text);
 
+        // Fire thaws the frozen player.
+        player_hp.hp = 100;
+        GameObject ice = Missile("ice_arrow", "e_arrow", 3.9f, 10, 2, false);
+        Fly(ice, At(player.transform, "body"), -30);
+        Fly(Missile("fire_arrow", "e_arrow", 3.9f, 10, 1, false), At(player.transform, "body"), -30);
+        Assert.Equal(PlayerHPD.states.on_fire, player_hp.current_state);
+        Assert.False(player.GetComponent<PlayerWeaponController>().is_frozen);
+        Host.Run(2.1f);
+
         player_hp.hp = 5;
-        Fly(Missile("ice_arrow", "e_arrow", 3.9f, 10, 2, false), At(player.transform, "body"), -30);
+        Fly(ice, At(player.transform, "body"), -30);
         Assert.Equal(PlayerHPD.states.frozen, player_hp.current_state);
         Assert.False(player_hp.isDead);
         Drag(1400, 600, -200, 0);
