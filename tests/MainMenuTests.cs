@@ -1,4 +1,4 @@
-// Issue 3: the main menu (job 2) and the settings with background, music and camera (job 3).
+// The main menu and the settings with background, music and camera.
 using System.Reflection;
 using Analytics;
 using Assets.All_Scripts;

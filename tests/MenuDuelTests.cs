@@ -1,4 +1,4 @@
-// Issue 10, job 18: the main menu's duel (ME_*).
+// The main menu's duel (ME_*).
 using System.Linq;
 using UnityEngine;
 using Xunit;

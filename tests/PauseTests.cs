@@ -1,4 +1,4 @@
-// Job 10 (issue 6): pause in the game: PauseGame with its panel and buttons, the keys and focus
+// Pause in the game: PauseGame with its panel and buttons, the keys and focus
 // changes that the engine sends, and the persistent objects that its buttons reach.
 using GoogleMobileAds.Api;
 using UnityEngine;

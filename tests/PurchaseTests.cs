@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Helpers of issue 9: the level's game-over objects, the autosave and a video that did not load.
+// Helpers: the level's game-over objects, the autosave and a video that did not load.
 static class Scenes9
 {
     public static void Singletons(params Type[] types)

@@ -1,4 +1,4 @@
-// Jobs 4 to 7: the shop's helmets, spears and skills panels and the preview player's throw.
+// The shop's helmets, spears and skills panels and the preview player's throw.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;

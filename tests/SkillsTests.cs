@@ -1,4 +1,4 @@
-// Job 9 (issue 6): the protective skills in the game: PlayerSkills with its buttons and the player's
+// The protective skills in the game: PlayerSkills with its buttons and the player's
 // energy, bow and flying shields, against enemy arrows (a body with a child collider tagged e_arrow).
 using UnityEngine;
 using UnityEngine.UI;

@@ -246,7 +246,7 @@ public class TutorialTests : GameTest
     [Fact]
     public void Start_places_the_hand_and_the_enemy_for_the_screen_shape()
     {
-        // 4:3, then up to 1.534 (a shorter last drag step), each asked for again; wide is in the job's test.
+        // 4:3, then up to 1.534 (a shorter last drag step), each asked for again; wide is in the first test.
         foreach (var (width, hand_x, last_y) in new[] { (1440, -13f, -10.74f), (1620, -9f, -10.44f) })
         {
             StartTutorial("level1", width);

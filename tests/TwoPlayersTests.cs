@@ -89,7 +89,7 @@ public class TwoPlayersTests : GameTest
         return p;
     }
 
-    // The TwoPlayers scene with the objects its jobs touch.
+    // The TwoPlayers scene with the objects its tests touch.
     void Build(int hearts_1, int hearts_2, float bonus_min = 20, float bonus_max = 30)
     {
         GameObject fx = Host.Prefab("fx", typeof(ParticleSystem));
