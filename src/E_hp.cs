@@ -284,7 +284,7 @@ public class E_hp : MonoBehaviour {
 
         current_state = states.poisoned;
         poisoning_time = CurrentWeapon.instance.poison_damage_duration;
-        poison = (GameObject)Instantiate(Effects.instance.poison_effect, body_trs.position, body_trs.rotation, body_trs);
+        poison = Instantiate(Effects.instance.poison_effect, body_trs.position, body_trs.rotation, body_trs);
     }
 
     void UnPoisonEnemy()

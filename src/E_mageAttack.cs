@@ -139,14 +139,14 @@ public class E_mageAttack : MonoBehaviour {
             return;
         float x_comp = Mathf.Cos(angle * Mathf.Deg2Rad);
         float y_comp = Mathf.Sin(angle * Mathf.Deg2Rad);
-        GameObject c = (GameObject)Instantiate(fireball,fireball_spawn_point.position,fireball_spawn_point.rotation);
+        GameObject first_fireball = Instantiate(fireball,fireball_spawn_point.position,fireball_spawn_point.rotation);
         power += GetPowerOffset();
         Vector2 launch_vector = new Vector2(x_comp * 90f * power, y_comp * 90f * power);
-        c.GetComponent<Rigidbody2D>().AddForce(launch_vector);
+        first_fireball.GetComponent<Rigidbody2D>().AddForce(launch_vector);
         if(make_two_shots == true)
         {
-            GameObject s = (GameObject)Instantiate(fireball, fireball_spawn_point.position, fireball_spawn_point.rotation);
-            s.GetComponent<Rigidbody2D>().AddForce(new Vector2( launch_vector.x, launch_vector.y + 400f));
+            GameObject second_fireball = Instantiate(fireball, fireball_spawn_point.position, fireball_spawn_point.rotation);
+            second_fireball.GetComponent<Rigidbody2D>().AddForce(new Vector2( launch_vector.x, launch_vector.y + 400f));
         }
     }
 

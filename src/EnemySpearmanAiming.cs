@@ -242,7 +242,7 @@ public class EnemySpearmanAiming : MonoBehaviour
         float X = Mathf.Cos(angle * Mathf.Deg2Rad);
         float Y = Mathf.Sin(angle * Mathf.Deg2Rad);
 
-        spearInstance = (GameObject)Instantiate(bullet, spear.transform.position, rotate_point.rotation);
+        spearInstance = Instantiate(bullet, spear.transform.position, rotate_point.rotation);
 
         power += GetPowerOffset();
 

@@ -19,7 +19,7 @@ public class SpawnPosition : MonoBehaviour
         max_y_pos = 6f;
 
 
-        float screen_ratio = (float)Screen.width / (float)Screen.height;
+        float screen_ratio = (float)Screen.width / Screen.height;
         if (screen_ratio <= 1.37f)
             max_x_pos = 15f;
         previous_pos = spawn_pos;
