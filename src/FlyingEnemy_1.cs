@@ -36,16 +36,12 @@ public class FlyingEnemy_1 : MonoBehaviour
     private void MoveFlyingEnemy()
     {
         Vector2 targetPos = GetTargetPos();
-        float duration_ = Vector2.Distance(transform.position, targetPos) / 8f;
-        transform.DOMove(targetPos, duration_).SetEase(Ease.Linear).OnComplete(NextMove);
+        float duration = Vector2.Distance(transform.position, targetPos) / 8f;
+        transform.DOMove(targetPos, duration).SetEase(Ease.Linear).OnComplete(NextMove);
     }
     private Vector2 GetTargetPos()
     {
-        Vector2 target_pos;
-
-        target_pos = new Vector2(Random.Range(-3f, 14f), Random.Range(-10f, 10));
-
-        return target_pos;
+        return new Vector2(Random.Range(-3f, 14f), Random.Range(-10f, 10));
     }
 
     private void Shoot()
@@ -71,22 +67,21 @@ public class FlyingEnemy_1 : MonoBehaviour
         angle = Random.Range(-40f, toOtherAngle - 10);
 
         float dX = targetX - myX;
-        float dY = myY;
-        float v = 9.81f;
+        float gravity = 9.81f;
 
-        float tmp = 2 * (dY + dX * Mathf.Tan(angle * Mathf.Deg2Rad) - targetY) / v;
-        float sqo = Mathf.Sqrt(tmp);
+        float fall_time_squared = 2 * (myY + dX * Mathf.Tan(angle * Mathf.Deg2Rad) - targetY) / gravity;
+        float fall_time = Mathf.Sqrt(fall_time_squared);
 
-        power = dX / sqo / Mathf.Cos(angle * Mathf.Deg2Rad);
+        power = dX / fall_time / Mathf.Cos(angle * Mathf.Deg2Rad);
     }
     private void LaunchingArrow()
     {
         float angleX = Mathf.Cos(angle * Mathf.Deg2Rad);
         float angleY = Mathf.Sin(angle * Mathf.Deg2Rad);
-        GameObject fire = Instantiate(fireball, fireball_spawn_point.position, fireball_spawn_point.rotation);
+        GameObject spawned_fireball = Instantiate(fireball, fireball_spawn_point.position, fireball_spawn_point.rotation);
         power += GetPowerOffset();
         Vector2 add_force = new Vector2(angleX * 90f * power, angleY * 90f * power);
-        fire.GetComponent<Rigidbody2D>().AddForce(add_force);
+        spawned_fireball.GetComponent<Rigidbody2D>().AddForce(add_force);
 
         if (GlobalVariables.sound)
         {
@@ -95,10 +90,6 @@ public class FlyingEnemy_1 : MonoBehaviour
     }
     private float GetPowerOffset()
     {
-        float returned_value = 0f;
-
-        returned_value = Random.Range(-1f, 1f);
-
-        return returned_value;
+        return Random.Range(-1f, 1f);
     }
 }
