@@ -85,10 +85,10 @@ public class EnemyAimingD : MonoBehaviour
 
         float x_dist = x0 - x;
 
-        float b = 2 * (y + (x0 - x) * Mathf.Tan(angle * Mathf.Deg2Rad) - y0) / 9.81f;
-        float t = Mathf.Sqrt(b);
+        float fall_time_squared = 2 * (y + (x0 - x) * Mathf.Tan(angle * Mathf.Deg2Rad) - y0) / 9.81f;
+        float fall_time = Mathf.Sqrt(fall_time_squared);
 
-        power = (x_dist / t) / Mathf.Cos(angle * Mathf.Deg2Rad);
+        power = (x_dist / fall_time) / Mathf.Cos(angle * Mathf.Deg2Rad);
 
         distance = power / 6;
         if (distance > 6) distance = 6f;
@@ -121,21 +121,21 @@ public class EnemyAimingD : MonoBehaviour
         Invoke("LaunchingArrow", 0.5f);
     }
 
-    void RotateHandsAndBow(float a, float d)
+    void RotateHandsAndBow(float current_angle, float current_distance)
     {
         if (is_Dead || is_frozen) return;
 
-        if (!with_apple && (a < 25f && a > -25f))
-            head.rotation = Quaternion.AngleAxis(a, Vector3.forward);
+        if (!with_apple && (current_angle < 25f && current_angle > -25f))
+            head.rotation = Quaternion.AngleAxis(current_angle, Vector3.forward);
 
 
-        R_arm.rotation = Quaternion.AngleAxis(a - 90, Vector3.forward);
+        R_arm.rotation = Quaternion.AngleAxis(current_angle - 90, Vector3.forward);
 
 
-        float den = k * Mathf.Sin(a * Mathf.Deg2Rad);
+        float den = k * Mathf.Sin(current_angle * Mathf.Deg2Rad);
         float b = Mathf.Asin(den) * Mathf.Rad2Deg;  // arcsin
 
-        float c = 180 - b - a;
+        float c = 180 - b - current_angle;
 
         c -= 90;
 
@@ -144,7 +144,7 @@ public class EnemyAimingD : MonoBehaviour
         offset = R_arm.InverseTransformPoint(bow_point.position).y + 1.607f;
 
 
-        R_arm_part.localPosition = new Vector2(0, offset + (-d / 4));
+        R_arm_part.localPosition = new Vector2(0, offset + (-current_distance / 4));
 
 
         if (R_arm_part.localPosition.y > 0.029f)
@@ -158,7 +158,7 @@ public class EnemyAimingD : MonoBehaviour
 
         bow.localRotation = Quaternion.Euler(new Vector3(0, 0, -(90 + b)));
 
-        bowstring.SetPosition(1, new Vector3(-0.4f + (d / 4), 0.1f, 0));
+        bowstring.SetPosition(1, new Vector3(-0.4f + (current_distance / 4), 0.1f, 0));
     }
 
     void LaunchingArrow()
@@ -172,10 +172,10 @@ public class EnemyAimingD : MonoBehaviour
         float cos = Mathf.Cos(angle * Mathf.Deg2Rad);
         float sin = Mathf.Sin(angle * Mathf.Deg2Rad);
 
-        GameObject b = Instantiate(bullet, arrow.transform.position, arrow.transform.rotation);
+        GameObject fired_arrow = Instantiate(bullet, arrow.transform.position, arrow.transform.rotation);
         power = power + GetPowerOffset();
-        Vector2 f = new Vector2(cos * 195 * (power), sin * 195 * (power));
-        b.GetComponent<Rigidbody2D>().AddForce(f);
+        Vector2 launch_force = new Vector2(cos * 195 * (power), sin * 195 * (power));
+        fired_arrow.GetComponent<Rigidbody2D>().AddForce(launch_force);
 
         
 
@@ -249,44 +249,44 @@ public class EnemyAimingD : MonoBehaviour
 
     float GetPowerOffset()
     {
-        float t = 0f;
+        float power_offset = 0f;
         
         if (GlobalVariables.deaths_from_first_enemy_count >= 2)
         {
             if (UnityEngine.Random.value > 0.5f)
             {
-                t = UnityEngine.Random.Range(4f, 5f);
+                power_offset = UnityEngine.Random.Range(4f, 5f);
             }
             else
             {
-                t = UnityEngine.Random.Range(-5f, -4f);
+                power_offset = UnityEngine.Random.Range(-5f, -4f);
             }
-            return t;
+            return power_offset;
         }
         // offset depends on shot delay
         if (time_between_shots <= 1.5f) 
         {
-            t = Random.Range(-4f, 4f);
+            power_offset = Random.Range(-4f, 4f);
         }
         else if (time_between_shots > 1.5f && time_between_shots <= 2f)
         {
-            t = Random.Range(-3.5f, 3.5f);
+            power_offset = Random.Range(-3.5f, 3.5f);
         }
         else if (time_between_shots > 2f && time_between_shots <= 3f)
         {
-            t = Random.Range(-2.5f, 2.5f);
+            power_offset = Random.Range(-2.5f, 2.5f);
         }
         else
         {
-            t = Random.Range(-4f, 4f);
+            power_offset = Random.Range(-4f, 4f);
         }
 
         if (miss_offset)
         {
-            t *= 2;
+            power_offset *= 2;
         }
 
-        return t;
+        return power_offset;
     }
 
     public void Freeze()
