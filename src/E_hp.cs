@@ -314,8 +314,8 @@ public class E_hp : MonoBehaviour {
             if (b_part.name == "head")
             {
                 Player_statistics.ArrowHit(true, true, true);
-                Vector2 s = new Vector2(b_part.position.x - 3, b_part.position.y + 1);
-                Effects.instance.ShowHeadShotEffect(s);
+                Vector2 effect_pos = new Vector2(b_part.position.x - 3, b_part.position.y + 1);
+                Effects.instance.ShowHeadShotEffect(effect_pos);
                 e_dead.SetHeadshoted();
             }
             else Player_statistics.ArrowHit(true, false, false);

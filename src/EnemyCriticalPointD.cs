@@ -49,17 +49,17 @@ public class EnemyCriticalPointD : MonoBehaviour
 
     void SpawnBlood(Transform blade, float arrow_z)
     {
-        GameObject g = Instantiate(blood_particles[Random.Range(0, blood_particles.Length)], blade.position, this.transform.rotation);
-        g.transform.rotation = Quaternion.Euler(new Vector3(arrow_z, -90, 0));
-        g.transform.SetParent(this.transform);
+        GameObject blood = Instantiate(blood_particles[Random.Range(0, blood_particles.Length)], blade.position, this.transform.rotation);
+        blood.transform.rotation = Quaternion.Euler(new Vector3(arrow_z, -90, 0));
+        blood.transform.SetParent(this.transform);
     }
 
     void ShowDamegeEffect()
     {
         if (!show_damage_effect) return;
 
-        Vector2 v2 = new Vector2(this.transform.position.x - 3f, this.transform.position.y + 1f);
-        Instantiate(headshot, v2, headshot.transform.rotation);
+        Vector2 effect_pos = new Vector2(this.transform.position.x - 3f, this.transform.position.y + 1f);
+        Instantiate(headshot, effect_pos, headshot.transform.rotation);
     }
 
     public void ToPoison()

@@ -221,8 +221,8 @@ public class EnemyHPD : MonoBehaviour
         enemy_platform.DestroyAfterTime();
         ScoreController.instance.AddPoint();
 
-        Vector2 v = new Vector2(transform.position.x, this.transform.position.y + 6);
-        Instantiate(plus_1, v, plus_1.transform.rotation);
+        Vector2 plus_one_pos = new Vector2(transform.position.x, this.transform.position.y + 6);
+        Instantiate(plus_1, plus_one_pos, plus_1.transform.rotation);
 
         PlayDeadSounds();
 
@@ -252,8 +252,8 @@ public class EnemyHPD : MonoBehaviour
         enemy_platform.DestroyAfterTime();
         ScoreController.instance.AddPoint();
 
-        Vector2 v = new Vector2(transform.position.x, this.transform.position.y + 6);
-        Instantiate(plus_1, v, plus_1.transform.rotation);
+        Vector2 plus_one_pos = new Vector2(transform.position.x, this.transform.position.y + 6);
+        Instantiate(plus_1, plus_one_pos, plus_1.transform.rotation);
 
         PlayDeadSounds();
 
@@ -324,8 +324,8 @@ public class EnemyHPD : MonoBehaviour
         enemy_platform.DestroyAfterTime();
         ScoreController.instance.AddPoint();
 
-        Vector2 v = new Vector2(transform.position.x, this.transform.position.y + 6);
-        Instantiate(plus_1, v, plus_1.transform.rotation);
+        Vector2 plus_one_pos = new Vector2(transform.position.x, this.transform.position.y + 6);
+        Instantiate(plus_1, plus_one_pos, plus_1.transform.rotation);
 
         if (enemy_aiming.with_apple)
         {
@@ -371,8 +371,8 @@ public class EnemyHPD : MonoBehaviour
         enemy_platform.DestroyAfterTime();
         ScoreController.instance.AddPoint();
 
-        Vector2 v = new Vector2(transform.position.x, this.transform.position.y + 6);
-        Instantiate(plus_1, v, plus_1.transform.rotation);
+        Vector2 plus_one_pos = new Vector2(transform.position.x, this.transform.position.y + 6);
+        Instantiate(plus_1, plus_one_pos, plus_1.transform.rotation);
 
         PlayDeadSounds();
 
@@ -401,8 +401,8 @@ public class EnemyHPD : MonoBehaviour
         enemy_platform.DestroyAfterTime();
         ScoreController.instance.AddPoint();
 
-        Vector2 v = new Vector2(transform.position.x, this.transform.position.y + 6);
-        Instantiate(plus_1, v, plus_1.transform.rotation);
+        Vector2 plus_one_pos = new Vector2(transform.position.x, this.transform.position.y + 6);
+        Instantiate(plus_1, plus_one_pos, plus_1.transform.rotation);
 
         if (enemy_aiming.with_apple)
         {

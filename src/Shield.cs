@@ -62,9 +62,9 @@ public class Shield : MonoBehaviour {
 		is_broken = true;
 		swordsman_script.BreakShield ();
 		Vector2 pos = new Vector2 (this.transform.position.x - 0.5f, this.transform.position.y);
-		GameObject temp = Instantiate (part_1, pos, this.transform.rotation);
+		Instantiate (part_1, pos, this.transform.rotation);
 		pos = new Vector2 (this.transform.position.x + 0.5f, this.transform.position.y);
-		temp = Instantiate (part_2, pos, this.transform.rotation);
+		Instantiate (part_2, pos, this.transform.rotation);
 		this.gameObject.SetActive (false);
 	}
 
@@ -78,11 +78,11 @@ public class Shield : MonoBehaviour {
 		is_broken = true;
 		swordsman_script.BreakShield ();
 		Vector2 pos = new Vector2 (this.transform.position.x - 0.5f, this.transform.position.y);
-		GameObject temp = Instantiate (part_1, pos, this.transform.rotation);
-		Instantiate (Effects.instance.small_fire, temp.transform.position, temp.transform.rotation, temp.transform);
+		GameObject piece = Instantiate (part_1, pos, this.transform.rotation);
+		Instantiate (Effects.instance.small_fire, piece.transform.position, piece.transform.rotation, piece.transform);
 		pos = new Vector2 (this.transform.position.x + 0.5f, this.transform.position.y);
-		temp = Instantiate (part_2, pos, this.transform.rotation);
-		Instantiate (Effects.instance.small_fire, temp.transform.position, temp.transform.rotation, temp.transform);
+		piece = Instantiate (part_2, pos, this.transform.rotation);
+		Instantiate (Effects.instance.small_fire, piece.transform.position, piece.transform.rotation, piece.transform);
 		this.gameObject.SetActive (false);
 	}
 }
