@@ -19,7 +19,7 @@ public class EnemySpearmanAiming : MonoBehaviour
     Vector2 pos1;
     Vector2 pos2;
     Vector2 directionVector;
-    Vector2 fingerVector;
+    Vector2 launch_force;
     Vector2 previous_fingerVector;
     Vector2 vDistance;
     Vector2 force;
@@ -128,13 +128,13 @@ public class EnemySpearmanAiming : MonoBehaviour
         }
         float range = (targetPosX - spearmanPosX);
 
-        // v0 is the fall time sqrt(2*drop/9.81), where drop is how far the straight line at this
+        // fall_time is sqrt(2*drop/9.81), where drop is how far the straight line at this
         // angle sits above the target at the target's x.
-        float v0 = Mathf.Sqrt((2f * (spearmanPosY + ((targetPosX - spearmanPosX) * Mathf.Tan(angle * Mathf.Deg2Rad)) - targetPosY)) / 9.81f);
+        float fall_time = Mathf.Sqrt((2f * (spearmanPosY + ((targetPosX - spearmanPosX) * Mathf.Tan(angle * Mathf.Deg2Rad)) - targetPosY)) / 9.81f);
 
         // Horizontal distance over that time gives the horizontal speed, and dividing by
         // cos(angle) gives the speed along the throw direction.
-        power = range / v0 / Mathf.Cos(angle * Mathf.Deg2Rad);
+        power = range / fall_time / Mathf.Cos(angle * Mathf.Deg2Rad);
         // Capped at 6, so any power of 36 or more gives 6.
         distance = (power / 6f);
         if (distance > 6f)
@@ -247,8 +247,8 @@ public class EnemySpearmanAiming : MonoBehaviour
         power += GetPowerOffset();
 
         // The force points along angle and is scaled by 195 and power.
-        fingerVector = new Vector2(X * 195 * power, Y * 195 * power);
-        spearInstance.GetComponent<Rigidbody2D>().AddForce(fingerVector);
+        launch_force = new Vector2(X * 195 * power, Y * 195 * power);
+        spearInstance.GetComponent<Rigidbody2D>().AddForce(launch_force);
 
 		if (GlobalVariables.sound)
 		{
