@@ -106,9 +106,9 @@ public class AimTips : MonoBehaviour
         {
             GameObject point;
             if (use_red_line)
-                point = (GameObject)Instantiate(TrajectoryPointPrefeb_red);
+                point = Instantiate(TrajectoryPointPrefeb_red);
             else
-                point = (GameObject)Instantiate(TrajectoryPointPrefeb);
+                point = Instantiate(TrajectoryPointPrefeb);
             point.SetActive(false);
             trajectoryPoints.Add(point);
         }

@@ -8,7 +8,7 @@ public class PlayerAlignment : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake () {
-		if ((float)Screen.width / (float)Screen.height <= 1.37f) {
+		if ((float)Screen.width / Screen.height <= 1.37f) {
 			return;
 		}
 		Vector2 pos = Camera.main.ScreenToWorldPoint (new Vector3 (0, 0, 0));
