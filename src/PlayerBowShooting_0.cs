@@ -34,7 +34,7 @@ public class PlayerBowShooting_0 : MonoBehaviour {
 	public LineRenderer bowstring;
 		/*-------------------------------------------------------- END VARIABLES ---------------------------------------*/
 		/*-------------------------------------------------------- END ANIMATION ---------------------------------------*/
-	private float k;
+	private float arm_length_ratio;
 
 
 		/*------------------------------------------------------------ ARROW ------------------------------------------*/
@@ -54,8 +54,8 @@ public class PlayerBowShooting_0 : MonoBehaviour {
 
 		/*---------------------------------------------------------- End ARROW -----------------------------------------*/
 
-	private float D;
-	private float deg;
+	private float bow_angle_sin;
+	private float bow_angle;
 	private float required_angle;
 
 	private float offset;
@@ -78,7 +78,7 @@ public class PlayerBowShooting_0 : MonoBehaviour {
 		float R_length = Mathf.Abs(R_arm.transform.position.x - L_arm.transform.position.x);
 		float L_length = Mathf.Abs (transform.TransformPoint (L_arm.transform.position).x - transform.TransformPoint (bow_point.transform.position).x);
 
-		k = R_length / L_length;
+		arm_length_ratio = R_length / L_length;
 	}
 
 
@@ -231,13 +231,13 @@ public class PlayerBowShooting_0 : MonoBehaviour {
 
 		R_arm.rotation = Quaternion.AngleAxis (angle + 90, Vector3.forward);//Вращаем тянущую руку
 
-		D = k*Mathf.Sin (angle * Mathf.Deg2Rad);
-		deg = Mathf.Asin (D)* Mathf.Rad2Deg;
-		required_angle = 180f - deg - angle;
+		bow_angle_sin = arm_length_ratio*Mathf.Sin (angle * Mathf.Deg2Rad);
+		bow_angle = Mathf.Asin (bow_angle_sin)* Mathf.Rad2Deg;
+		required_angle = 180f - bow_angle - angle;
 		required_angle = required_angle + 90f;
 
 		L_arm.rotation = Quaternion.AngleAxis (-required_angle, Vector3.forward);
-		bow.localRotation = Quaternion.Euler (new Vector3 (0, 0, -(90 + deg)));
+		bow.localRotation = Quaternion.Euler (new Vector3 (0, 0, -(90 + bow_angle)));
 
 		directionVector = new Vector2 (Mathf.Cos (angle * Mathf.Deg2Rad), Mathf.Sin (angle * Mathf.Deg2Rad));//Вектор под рассчитанным углом
 	
