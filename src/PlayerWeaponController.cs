@@ -32,7 +32,7 @@ public class PlayerWeaponController : MonoBehaviour {
 
     private bool is_level1;
 
-    private Vector3 screen;
+    private Vector3 touch_pos;
 
     public bool is_frozen;
 
@@ -52,16 +52,16 @@ public class PlayerWeaponController : MonoBehaviour {
                 isAiming = true;
             }
 
-            screen = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            pos1 = new Vector2(screen.x, screen.y);
+            touch_pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            pos1 = new Vector2(touch_pos.x, touch_pos.y);
         }
 
         if (Input.GetMouseButton(0) && isAiming)
         {
 
            
-            screen = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            pos2 = new Vector2(screen.x, screen.y);
+            touch_pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            pos2 = new Vector2(touch_pos.x, touch_pos.y);
 
             player_aiming_spear.RotateAimingBlog(pos1, pos2);
             player_aiming_spear.PowerArrorTimer();
@@ -110,9 +110,9 @@ public class PlayerWeaponController : MonoBehaviour {
                             isAiming = true;
                         }
 
-                        screen = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+                        touch_pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
 
-                        pos1 = new Vector2(screen.x, screen.y);
+                        pos1 = new Vector2(touch_pos.x, touch_pos.y);
                         pos2 = pos1;
                         player_aiming_spear.PowerArrorTimer();
                     }
@@ -125,9 +125,9 @@ public class PlayerWeaponController : MonoBehaviour {
                 {
                     if (Input.GetTouch(i).fingerId == f_id)
                     {
-                        screen = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
+                        touch_pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(i).position);
 
-                        pos2 = new Vector2(screen.x, screen.y);
+                        pos2 = new Vector2(touch_pos.x, touch_pos.y);
 
                         player_aiming_spear.RotateAimingBlog(pos1, pos2);
                         player_aiming_spear.PowerArrorTimer();

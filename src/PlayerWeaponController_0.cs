@@ -69,15 +69,15 @@ public class PlayerWeaponController_0 : MonoBehaviour {
 				}
 
 				//	save start point
-				Vector3 p = Camera.main.ScreenToWorldPoint (Input.mousePosition);
-				pos1 = new Vector2 (p.x, p.y);
+				Vector3 touch_pos = Camera.main.ScreenToWorldPoint (Input.mousePosition);
+				pos1 = new Vector2 (touch_pos.x, touch_pos.y);
 			}
 		}
 
 		if (Input.GetMouseButton(0) && isAiming == true) {
 
-			Vector3 p = Camera.main.ScreenToWorldPoint (Input.mousePosition);
-			pos2 = new Vector2 (p.x, p.y);
+			Vector3 touch_pos = Camera.main.ScreenToWorldPoint (Input.mousePosition);
+			pos2 = new Vector2 (touch_pos.x, touch_pos.y);
 
 			player_aiming_spear.RotateAimingBlog (pos1, pos2);
 		}
@@ -117,8 +117,8 @@ public class PlayerWeaponController_0 : MonoBehaviour {
 						}
 
 						//	save start point
-						Vector3 p = Camera.main.ScreenToWorldPoint (Input.GetTouch (i).position);
-						pos1 = new Vector2 (p.x, p.y);
+						Vector3 touch_pos = Camera.main.ScreenToWorldPoint (Input.GetTouch (i).position);
+						pos1 = new Vector2 (touch_pos.x, touch_pos.y);
 						pos2 = pos1;
 
 						player_aiming_spear.RotateAimingBlog (pos1, pos2);
@@ -131,8 +131,8 @@ public class PlayerWeaponController_0 : MonoBehaviour {
 				if (isAiming == true) {
 
 					if (Input.GetTouch (i).fingerId == f_id) {
-						Vector3 p = Camera.main.ScreenToWorldPoint (Input.GetTouch (i).position);
-						pos2 = new Vector2 (p.x, p.y);
+						Vector3 touch_pos = Camera.main.ScreenToWorldPoint (Input.GetTouch (i).position);
+						pos2 = new Vector2 (touch_pos.x, touch_pos.y);
 
 						player_aiming_spear.RotateAimingBlog (pos1, pos2);
 					}
