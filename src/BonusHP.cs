@@ -59,9 +59,9 @@ public class BonusHP : MonoBehaviour {
 				OnHit ();
 			}
 
-			int j = Random.Range(0, impactSounds.Length);
+			int sound_index = Random.Range(0, impactSounds.Length);
 			if (GlobalVariables.sound == true) {
-                AudioSource.PlayClipAtPoint(impactSounds[j], transform.position);
+                AudioSource.PlayClipAtPoint(impactSounds[sound_index], transform.position);
 			}
 
 

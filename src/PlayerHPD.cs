@@ -153,9 +153,9 @@ public class PlayerHPD : MonoBehaviour
 
         if (use_in_two_players_mode && body_part.name == "head")
         {
-            Vector2 text_trs = new Vector2(body_part.position.x - 3, body_part.position.y + 1);
+            Vector2 text_pos = new Vector2(body_part.position.x - 3, body_part.position.y + 1);
 
-            Effects.instance.ShowHeadShotEffect(text_trs);
+            Effects.instance.ShowHeadShotEffect(text_pos);
         }
 
         hp -= damage;
@@ -442,10 +442,10 @@ public class PlayerHPD : MonoBehaviour
 
             Transform[] sub_body = GetComponentsInChildren<Transform>();        //удаляем все застрявшие стрелы (по тэгу)
 
-            foreach (Transform ob in sub_body)
+            foreach (Transform child in sub_body)
             {
-                if (ob.tag == "e_arrow")
-                    Destroy(ob.gameObject);
+                if (child.tag == "e_arrow")
+                    Destroy(child.gameObject);
             }
         }
 
@@ -481,10 +481,10 @@ public class PlayerHPD : MonoBehaviour
 
                 Transform[] sub_body = GetComponentsInChildren<Transform>();
 
-                foreach (Transform ob in sub_body)
+                foreach (Transform child in sub_body)
                 {
-                    if (ob.tag == "e_arrow")
-                        Destroy(ob.gameObject);
+                    if (child.tag == "e_arrow")
+                        Destroy(child.gameObject);
                 }
             }
         }
@@ -503,10 +503,10 @@ public class PlayerHPD : MonoBehaviour
 
                 Transform[] sub_body = GetComponentsInChildren<Transform>();
 
-                foreach (Transform ob in sub_body)
+                foreach (Transform child in sub_body)
                 {
-                    if (ob.tag == "e_arrow")
-                        Destroy(ob.gameObject);
+                    if (child.tag == "e_arrow")
+                        Destroy(child.gameObject);
                 }
             }
         }

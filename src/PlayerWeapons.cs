@@ -38,7 +38,7 @@ public class PlayerWeapons : MonoBehaviour
 
 	void LoadWeaponsFromPlayerInventory()
 	{
-		bool downstream = false;
+		bool has_second_weapon = false;
 
 
 		/*------------------------------------ Damage weapons ----------------------------------------*/
@@ -46,7 +46,7 @@ public class PlayerWeapons : MonoBehaviour
 		if(PlayerInventory.player_second_weapon == 1)//Spear
 		{
 			player_have_spear = true;
-			downstream = true;
+			has_second_weapon = true;
 
 			if (PlayerPrefs.GetInt ("Hand") == 0) 
 			{
@@ -58,7 +58,7 @@ public class PlayerWeapons : MonoBehaviour
 		else if(PlayerInventory.player_second_weapon == 2)//Shuriken
 		{
 			player_have_shuriken = true;
-			downstream = true;
+			has_second_weapon = true;
 
 			if (PlayerPrefs.GetInt ("Hand") == 0) 
 			{
@@ -77,7 +77,7 @@ public class PlayerWeapons : MonoBehaviour
 
 		/*--------------------------------------- END ------------------------------------------------*/
 
-		if (downstream == false)
+		if (has_second_weapon == false)
 			return;
 	}
 		
