@@ -155,7 +155,7 @@ public class EnergyShield_TwoPlayers : MonoBehaviour
     /// <summary>
     /// Scratch value kept between calls; only GetAngle uses it.
     /// </summary>
-    float angle2;
+    float angle;
 
     void GetAngle(Vector3 point)
     {
@@ -165,28 +165,28 @@ public class EnergyShield_TwoPlayers : MonoBehaviour
         // not; negating for points above the centre then yields -180 to 180.
         if (use_for_player_2)
         {
-            angle2 = Vector3.Angle(target, new Vector3(-1f, 0f, 0f));
+            angle = Vector3.Angle(target, new Vector3(-1f, 0f, 0f));
         }
         else
         {
-            angle2 = Vector3.Angle(target, new Vector3(1f, 0f, 0f));
+            angle = Vector3.Angle(target, new Vector3(1f, 0f, 0f));
         }
 
         if (target.y > 0f)
         {
-            angle2 *= -1f;
+            angle *= -1f;
         }
 
         if (is_reflects_arrows)
         {
             // The value is converted to radians for startRotation and written to the prefab before
             // cloning; the clone is parented to the shield.
-            EffectOnCollision_2.startRotation = angle2 * Mathf.Deg2Rad;
+            EffectOnCollision_2.startRotation = angle * Mathf.Deg2Rad;
             Instantiate(EffectOnCollision_2, transform.position, EffectOnCollision_2.transform.rotation, transform);
         }
         else
         {
-            EffectOnCollision.startRotation = angle2 * Mathf.Deg2Rad;
+            EffectOnCollision.startRotation = angle * Mathf.Deg2Rad;
             Instantiate(EffectOnCollision, transform.position, EffectOnCollision.transform.rotation, transform);
         }
     }
