@@ -62,7 +62,7 @@ public class PlayerSpawner_TwoPlayers : MonoBehaviour {
 		min_spawn_pos = new Vector2 (-15f, - 9.74f);
 		max_spawn_pos = new Vector2 (-15f, 3f);
 		
-		if ((float)Screen.width/(float)Screen.height <= 1.37f)
+		if ((float)Screen.width/Screen.height <= 1.37f)
 			return;
 
 		Vector2 viewCorner = Camera.main.ScreenToWorldPoint (new Vector3(0f, 0f, 0f));
