@@ -33,7 +33,7 @@ public class Tutorial : MonoBehaviour
     /// </summary>
     public bool is_player_can_touch_screen = false;
 
-    Vector2 pos;
+    Vector2 hand_pos;
 
     public GameObject enemy_prefab;
     public GameObject enemy_instance;
@@ -51,7 +51,7 @@ public class Tutorial : MonoBehaviour
     /// <summary>
     /// Vertical offset of the last drag step; 1 by default and 0.7 on 16:10 screens.
     /// </summary>
-    float test;
+    float last_step_offset;
 
     public Text how_to_play_text;
     public Text tutorial_text;
@@ -78,34 +78,34 @@ public class Tutorial : MonoBehaviour
     {
         if (!GlobalVariables.tutorial_is_completed)
         {
-            test = 1;
+            last_step_offset = 1;
             // The width-to-height ratio picks the positions: up to 1.37 is treated as 4:3, up to
             // 1.534 as 16:10, and anything wider is placed relative to the player.
-            float w_h = (float)Screen.width / (float)Screen.height;
+            float screen_ratio = (float)Screen.width / Screen.height;
             if (
                 // 4:3
-                w_h <= 1.37f
+                screen_ratio <= 1.37f
                 )
             {
                 enemy_spawn_pos = new Vector2(17, -9.74f);
-                pos = new Vector2(-15, -9.74f);
+                hand_pos = new Vector2(-15, -9.74f);
             }
             else if (
                 // 16:10
-                w_h > 1.37f && w_h <= 1.534f
+                screen_ratio > 1.37f && screen_ratio <= 1.534f
                 )
             {
                 enemy_spawn_pos = new Vector2(17, -9.74f);
-                pos = new Vector2(-11, -9.74f);
-                test = 0.7f;
+                hand_pos = new Vector2(-11, -9.74f);
+                last_step_offset = 0.7f;
             }
             else
             {
-                // pos.x works out to the player's own x, e.g. a player at -20 puts the hand base
+                // hand_pos.x works out to the player's own x, e.g. a player at -20 puts the hand base
                 // at -20 and the enemy at 14.
-                float w_18_9 = SingleGameController_1.instance.player.transform.position.x + 17;
+                float player_shift_x = SingleGameController_1.instance.player.transform.position.x + 17;
                 enemy_spawn_pos = new Vector2(SingleGameController_1.instance.player.transform.position.x + 34, -9.74f);
-                pos = new Vector2(-17 + w_18_9, -9.74f);
+                hand_pos = new Vector2(-17 + player_shift_x, -9.74f);
             }
 
             //Вызов AimTips
@@ -115,11 +115,11 @@ public class Tutorial : MonoBehaviour
             AimTips.instance.CreateTrajectoryPoints();
 
             GameObject canvas = GameObject.Find("Canvas");
-            Vector2 pos_ = Camera.main.WorldToScreenPoint(new Vector2(enemy_spawn_pos.x, enemy_spawn_pos.y + 7f));
+            Vector2 enemy_text_pos = Camera.main.WorldToScreenPoint(new Vector2(enemy_spawn_pos.x, enemy_spawn_pos.y + 7f));
             // The taunt label moves to the Canvas without keeping its world position and is placed
             // at the screen point 7 units above the enemy spawn.
             enemy_text.transform.SetParent(canvas.transform, false);
-            enemy_text.transform.position = pos_;
+            enemy_text.transform.position = enemy_text_pos;
 
             timer = 5;
 
@@ -170,9 +170,9 @@ public class Tutorial : MonoBehaviour
         hand.SetActive(true);
         hand_spr_rnd.sprite = hand_spr;
 
-        // The hand slides from (0,-2) to a point 2 right of and 1 above pos, then ActivateHand
+        // The hand slides from (0,-2) to a point 2 right of and 1 above hand_pos, then ActivateHand
         // presses there.
-        hand.transform.DOMove(new Vector3(pos.x + 2, pos.y + 1, 0), 1).SetEase(Ease.OutCirc).SetDelay(0.25f).OnComplete(() =>
+        hand.transform.DOMove(new Vector3(hand_pos.x + 2, hand_pos.y + 1, 0), 1).SetEase(Ease.OutCirc).SetDelay(0.25f).OnComplete(() =>
         {
             ActivateHand();
         });
@@ -185,7 +185,7 @@ public class Tutorial : MonoBehaviour
     void ActivateHand()
     {
         AimTips.instance.show_trajectory = true;
-        hand.transform.position = new Vector2(pos.x + 2, pos.y + 1);
+        hand.transform.position = new Vector2(hand_pos.x + 2, hand_pos.y + 1);
         player_aiming.Tutorial_GetMouseButtonDown(hand.transform.position);
 
         hand_spr_rnd.sprite = touch_spr;
@@ -198,15 +198,15 @@ public class Tutorial : MonoBehaviour
     void Move_16_9()
     {
         is_hand_moving = true;
-        // Drag path relative to pos: 5 left, then 3 up, 3 down, and finally to pos.y minus test,
-        // with 0.25 s pauses between steps, and a release 0.25 s after the last step.
-        hand.transform.DOMove(new Vector3(pos.x - 5, pos.y, 0), 0.4f).SetEase(Ease.Linear).OnComplete(() =>
+        // Drag path relative to hand_pos: 5 left, then 3 up, 3 down, and finally to hand_pos.y minus
+        // last_step_offset, with 0.25 s pauses between steps, and a release 0.25 s after the last step.
+        hand.transform.DOMove(new Vector3(hand_pos.x - 5, hand_pos.y, 0), 0.4f).SetEase(Ease.Linear).OnComplete(() =>
         {
-            hand.transform.DOMove(new Vector3(pos.x - 5, pos.y + 3, 0), 0.35f).SetEase(Ease.Linear).SetDelay(0.25f).OnComplete(() =>
+            hand.transform.DOMove(new Vector3(hand_pos.x - 5, hand_pos.y + 3, 0), 0.35f).SetEase(Ease.Linear).SetDelay(0.25f).OnComplete(() =>
             {
-                hand.transform.DOMove(new Vector3(pos.x - 5, pos.y - 3, 0), 0.4f).SetEase(Ease.Linear).SetDelay(0.25f).OnComplete(() =>
+                hand.transform.DOMove(new Vector3(hand_pos.x - 5, hand_pos.y - 3, 0), 0.4f).SetEase(Ease.Linear).SetDelay(0.25f).OnComplete(() =>
                 {
-                    hand.transform.DOMove(new Vector3(pos.x - 5, pos.y - test, 0), 0.4f).SetEase(Ease.Linear).SetDelay(0.25f).OnComplete(() =>
+                    hand.transform.DOMove(new Vector3(hand_pos.x - 5, hand_pos.y - last_step_offset, 0), 0.4f).SetEase(Ease.Linear).SetDelay(0.25f).OnComplete(() =>
                     {
                         Invoke("ReleaseHand", 0.25f);
                     });
@@ -289,7 +289,7 @@ public class Tutorial : MonoBehaviour
                 Destroy(enemy_instance);
             }
             is_enemy_dead = false;
-            enemy_instance = Instantiate(enemy_prefab, enemy_spawn_pos, transform.rotation) as GameObject;
+            enemy_instance = Instantiate(enemy_prefab, enemy_spawn_pos, transform.rotation);
             enemy_instance.GetComponent<EnemyAimingD>().Freeze();
         }
     }
@@ -360,7 +360,7 @@ public class Tutorial : MonoBehaviour
         if (is_player_learn_to_shoot == false || tutorial_completed == true)
             return;
 
-        // Trace: misses 0–9 each show a random line; at 10 nothing is shown; from 11 on a line is
+        // Misses 0–9 each show a random line; at 10 nothing is shown; from 11 on a line is
         // shown again, using the count after the increment (11 shows the line for 12).
         if(message_id < 10)
             ShowRandomeMessage();
@@ -376,21 +376,21 @@ public class Tutorial : MonoBehaviour
     {
         player_missed_timer = 1;
 
-        // Random.Range with int arguments excludes the upper bound, so r is 0 to 3.
-        int r = Random.Range(0, 4);
-        if (r == 0)
+        // Random.Range with int arguments excludes the upper bound, so taunt_id is 0 to 3.
+        int taunt_id = Random.Range(0, 4);
+        if (taunt_id == 0)
         {
             enemy_text.text = "You missed!";
         }
-        else if(r == 1)
+        else if(taunt_id == 1)
         {
             enemy_text.text = "Try again!";
         }
-        else if (r == 2)
+        else if (taunt_id == 2)
         {
             enemy_text.text = "Almost hit!";
         }
-        else if (r == 3)
+        else if (taunt_id == 3)
         {
             enemy_text.text = "I'm still here!";
         }
