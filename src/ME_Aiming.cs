@@ -74,11 +74,11 @@ public class ME_Aiming : MonoBehaviour
 		float me_x = transform.position.x;
 		float me_y = transform.position.y;
 
-		Vector2 dist = new Vector2(me_x - target_x, me_y - target_y);
-		dist.Normalize();
+		Vector2 direction = new Vector2(me_x - target_x, me_y - target_y);
+		direction.Normalize();
 
-		float a = Mathf.Asin(dist.y)*Mathf.Rad2Deg;
-		angle = Random.Range(-60,a-5);
+		float target_angle = Mathf.Asin(direction.y)*Mathf.Rad2Deg;
+		angle = Random.Range(-60,target_angle-5);
 
 		if(is_left_enemy)
 			angle = -angle;
@@ -186,10 +186,10 @@ public class ME_Aiming : MonoBehaviour
 
 		power += Random.Range(-4,4);
 
-		GameObject i = Instantiate(bullet,arrow.transform.position,arrow.transform.rotation) as GameObject;
+		GameObject bullet_instance = Instantiate(bullet,arrow.transform.position,arrow.transform.rotation);
 
 		Vector2 force = new Vector2(xVelocity * 195 * power, yVelocity * 195 * power);//xVelocity yVelocity - трансформация угла времени и силы
-		i.GetComponent<Rigidbody2D>().AddForce(force);			// в координаты осей X и Y
+		bullet_instance.GetComponent<Rigidbody2D>().AddForce(force);			// в координаты осей X и Y
 
 		if(GlobalVariables.sound == true)
 			AudioSource.PlayClipAtPoint(lunching_arrow_sound[Random.Range(0,lunching_arrow_sound.Length)],Vector3.zero);

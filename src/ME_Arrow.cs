@@ -88,8 +88,8 @@ public class ME_Arrow : MonoBehaviour {
                     GetComponentInChildren<Collider2D>().enabled = false;
                 }
 
-                GameObject exp = Instantiate(mini_explosion, hits[i].point, transform.rotation);
-                Destroy(exp, 0.04f);
+                GameObject explosion = Instantiate(mini_explosion, hits[i].point, transform.rotation);
+                Destroy(explosion, 0.04f);
 
                 break;
             }
@@ -110,8 +110,8 @@ public class ME_Arrow : MonoBehaviour {
 
                 hits[i].collider.GetComponent<ME_CriticalPoint>().TakeHit(blade, bulletRigidbody.rotation);
 
-                GameObject exp = Instantiate(mini_explosion, hits[i].point, transform.rotation);
-                Destroy(exp, 0.04f);
+                GameObject explosion = Instantiate(mini_explosion, hits[i].point, transform.rotation);
+                Destroy(explosion, 0.04f);
 
                 break;
             }
@@ -139,8 +139,8 @@ public class ME_Arrow : MonoBehaviour {
                     GetComponentInChildren<Collider2D>().enabled = false;
                 }
 
-                GameObject exp = Instantiate(mini_explosion, hits[i].point, transform.rotation);
-                Destroy(exp, 0.04f);
+                GameObject explosion = Instantiate(mini_explosion, hits[i].point, transform.rotation);
+                Destroy(explosion, 0.04f);
 
                 break;
             }

@@ -77,8 +77,8 @@ public class TutoriaPlayerAiming : MonoBehaviour
             {
                 isAiming = true;
             }
-            var p = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            pos1 = new Vector2(p.x, p.y);
+            var mouse_pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            pos1 = new Vector2(mouse_pos.x, mouse_pos.y);
         }
         if (Input.GetMouseButton(0))
         {
@@ -92,8 +92,8 @@ public class TutoriaPlayerAiming : MonoBehaviour
             {
                 return;
             }
-            var p = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            pos2 = new Vector2(p.x, p.y);
+            var mouse_pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            pos2 = new Vector2(mouse_pos.x, mouse_pos.y);
             RotateAimingBlog();
         }
         if (Input.GetMouseButtonUp(0))
@@ -240,7 +240,7 @@ public class TutoriaPlayerAiming : MonoBehaviour
         arrow_is_active = false;
 
         //Creating arrow
-        bulletInstance = (GameObject)Instantiate(bullets[0], arrow.transform.position, arrow.transform.rotation);
+        bulletInstance = Instantiate(bullets[0], arrow.transform.position, arrow.transform.rotation);
 
         //Lunching arrow
         force = directionVector * vDistance.magnitude * power;

@@ -60,11 +60,11 @@ public class TutorialArrowController : MonoBehaviour
 
                 transform.SetParent(raycast_hits[i].collider.transform);
 
-                GameObject instance = Instantiate(mini_explosion, raycast_hits[i].point, transform.rotation);
+                GameObject explosion = Instantiate(mini_explosion, raycast_hits[i].point, transform.rotation);
 
                 raycast_hits[i].collider.GetComponent<E_criticalPoint>().TakeHit(blade, bulletRigidbody.rotation, 0, 2f);
 
-                Destroy(instance, 0.04f);
+                Destroy(explosion, 0.04f);
 
                 if (!GlobalVariables.tutorial_is_completed)
                 {
