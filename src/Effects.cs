@@ -61,25 +61,25 @@ public class Effects : MonoBehaviour {
 
     public void SpawnBlood(Transform body_part, Transform blade, float arrow_z)
     {
-        int n = 0;
+        int blood_id = 0;
         if (body_part.name == "body")
         {
         }
         else if (body_part.name == "head")
         {
-            n = 2;
+            blood_id = 2;
         }
 
-        GameObject o = (GameObject)Instantiate(blood_particles[n], blade.position, body_part.rotation);
-        o.transform.rotation = Quaternion.Euler(new Vector3(arrow_z, -90, 0));
-        o.transform.SetParent(body_part);
+        GameObject blood = Instantiate(blood_particles[blood_id], blade.position, body_part.rotation);
+        blood.transform.rotation = Quaternion.Euler(new Vector3(arrow_z, -90, 0));
+        blood.transform.SetParent(body_part);
     }
 
     public void SpawnBloodFromSpear(Transform body_part, Transform blade, float arrow_z)
     {
-        GameObject o = (GameObject)Instantiate(blood_particles[3], blade.position, body_part.rotation);
-        o.transform.rotation = Quaternion.Euler(new Vector3(-arrow_z, 90, 0));
-        o.transform.SetParent(blade);
+        GameObject blood = Instantiate(blood_particles[3], blade.position, body_part.rotation);
+        blood.transform.rotation = Quaternion.Euler(new Vector3(-arrow_z, 90, 0));
+        blood.transform.SetParent(blade);
     }
 
     public void BurnDeadEffect(Transform body_part)
