@@ -53,7 +53,7 @@ public class Background : MonoBehaviour
         // Screens with an aspect of 1.37 or less, such as 4:3 at 1.33, get the backdrop raised and
         // enlarged; wider screens such as 16:9 at 1.78 keep the scene's framing, and nothing here
         // reverts the change.
-        if ((float)Screen.width / (float)Screen.height <= 1.37f)
+        if ((float)Screen.width / Screen.height <= 1.37f)
         {
             transform.position = new Vector3(0f, 2f, 0f);
             transform.localScale = new Vector3(1.15f, 1.15f, 0f);

@@ -8,7 +8,7 @@ public class CameraController : MonoBehaviour
 
     public Camera cam;
 
-    BackgroundMusic background;
+    BackgroundMusic background_music;
 
     private float camera_y, camera_scale;
     private void Start()
@@ -35,7 +35,7 @@ public class CameraController : MonoBehaviour
 
     private void ChangeOrientation()
     {
-        float screenRatio = (float)Screen.width / (float)Screen.height;
+        float screenRatio = (float)Screen.width / Screen.height;
         float targetRatio = 1.37f;
 
         if (screenRatio <= targetRatio)
