@@ -20,11 +20,9 @@ public class Init_Controller : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        TweenCallback f = () =>
+        DOVirtual.DelayedCall(3, () =>
         {
             SELNONO_ScenesLoader.Instance.Load_Scene("MainMenu", false);
-        };
-
-        DOVirtual.DelayedCall(3, f, true);
+        }, true);
     }
 }

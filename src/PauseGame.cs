@@ -88,9 +88,9 @@ public class PauseGame : MonoBehaviour
     /// time scale, so its timer keeps running whatever timeScale is. With false, it closes the
     /// layout exactly as Pause does.
     /// </summary>
-    public void Pause_if_invitation(bool version)
+    public void Pause_if_invitation(bool pause)
     {
-        if (version)
+        if (pause)
         {
             isPaused = true;
             pause_panel.SetActive(true);
