@@ -23,14 +23,14 @@ public class LinkingScriptForWeapons : MonoBehaviour {
 	}
 
 
-    public void Linking_With_CurrentWeapon_1 (PlayerWeaponController_TwoPlayers q) {
+    public void Linking_With_CurrentWeapon_1 (PlayerWeaponController_TwoPlayers player_weapon_controller) {
 
-        CurrentWeapon_TwoPlayers_1.player_weapon_controller = q;
+        CurrentWeapon_TwoPlayers_1.player_weapon_controller = player_weapon_controller;
     }
 
-    public void Linking_With_CurrentWeapon_2 (PlayerWeaponController_TwoPlayers q) {
+    public void Linking_With_CurrentWeapon_2 (PlayerWeaponController_TwoPlayers player_weapon_controller) {
 
-        CurrentWeapon_TwoPlayers_2.player_weapon_controller = q;
+        CurrentWeapon_TwoPlayers_2.player_weapon_controller = player_weapon_controller;
     }
 
 

@@ -103,7 +103,7 @@ public class Player_statistics : MonoBehaviour
         }
     }
 
-    public static void SetTotalValues(int m, int b_s)
+    public static void SetTotalValues(int money, int new_best_score)
     {
         total_headshots_count += headshots_count;
 
@@ -117,10 +117,10 @@ public class Player_statistics : MonoBehaviour
         // Each call counts one death, so it has to run once per finished game.
         total_deaths++;
 
-        total_money_earned += m;
+        total_money_earned += money;
 
-        // b_s replaces best_score as given; no comparison with the stored best is made here.
-        best_score = b_s;
+        // new_best_score replaces best_score as given; no comparison with the stored best is made here.
+        best_score = new_best_score;
 
         SaveTotalValues();
     }
@@ -142,10 +142,10 @@ public class Player_statistics : MonoBehaviour
         PlayerPrefs.SetInt("total_money_earned", total_money_earned);
     }
 
-    public static void AddTotalMoney(int m)
+    public static void AddTotalMoney(int money)
     {
-        Debug.Log("AddTotalMoney = " + m);
-        total_money_earned += m;
+        Debug.Log("AddTotalMoney = " + money);
+        total_money_earned += money;
         SaveTotalMoney();
     }
 
@@ -157,26 +157,26 @@ public class Player_statistics : MonoBehaviour
     // current game accuracy
     public static int GetAccuracy()
     {
-        int t_a;
+        int accuracy;
         if (arrows_count > 0)
         {
             // Cast to float before dividing so integer division does not give 0; e.g. 7 hits from
             // 9 arrows gives 77.7, which is cut to 77. No arrows gives 0 instead of a division by
             // zero, and anything above 100, possible when hits outnumber arrows, is clamped to
             // 100.
-            t_a = (int)((float)number_of_hits / arrows_count * 100);
+            accuracy = (int)((float)number_of_hits / arrows_count * 100);
         }
         else
         {
-            t_a = 0;
+            accuracy = 0;
         }
 
-        if (t_a > 100)
+        if (accuracy > 100)
         {
-            t_a = 100;
+            accuracy = 100;
         }
 
-        return t_a;
+        return accuracy;
     }
 
     // total accuracy
