@@ -38,9 +38,7 @@ public class GlobalVariables
 
     public static bool GetBool(string key)
     {
-      int _int = PlayerPrefs.GetInt(key);
-
-      if (_int == 1)
+      if (PlayerPrefs.GetInt(key) == 1)
         return true;
 
       else
