@@ -8,7 +8,7 @@ public class EnemyAimingD : MonoBehaviour
     Vector2 pos1, pos2, directionVector;
     public SpriteRenderer R_arm_spr_rnd;
     public LineRenderer bowstring;
-    float k;
+    float arm_length_ratio;
 
     public GameObject arrow, bullet;
 
@@ -30,7 +30,7 @@ public class EnemyAimingD : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        k = 0.4334147f;
+        arm_length_ratio = 0.4334147f;
 
         target = SingleGameController_1.instance.player.transform;
 
@@ -132,7 +132,7 @@ public class EnemyAimingD : MonoBehaviour
         R_arm.rotation = Quaternion.AngleAxis(current_angle - 90, Vector3.forward);
 
 
-        float den = k * Mathf.Sin(current_angle * Mathf.Deg2Rad);
+        float den = arm_length_ratio * Mathf.Sin(current_angle * Mathf.Deg2Rad);
         float b = Mathf.Asin(den) * Mathf.Rad2Deg;  // arcsin
 
         float c = 180 - b - current_angle;

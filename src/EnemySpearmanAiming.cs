@@ -37,8 +37,8 @@ public class EnemySpearmanAiming : MonoBehaviour
     float distance;
 
     float offset;
-    float D;
-    float deg;
+    float bow_angle_sin;
+    float bow_angle;
     float required_angle;
 
     public AudioClip[] lunching_arrow_sound;

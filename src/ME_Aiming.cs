@@ -19,7 +19,7 @@ public class ME_Aiming : MonoBehaviour
 	public SpriteRenderer R_arm_spr_rnd;
 	public LineRenderer bowstring;
 
-	private float k;
+	private float arm_length_ratio;
 
 	public GameObject arrow, bullet;
 
@@ -38,7 +38,7 @@ public class ME_Aiming : MonoBehaviour
 // Use this for initialization
 	void Start () 
 	{
-		k = 0.4334147f;
+		arm_length_ratio = 0.4334147f;
 		angle = 0;
 		bowstring.positionCount = 3;
 		bowstring.sortingOrder = 3;
@@ -141,7 +141,7 @@ public class ME_Aiming : MonoBehaviour
 			a -= -90;
 		else a -= 90;
 
-		float part1 = k * Mathf.Sin(a*Mathf.Deg2Rad);//k - переменная длина руки
+		float part1 = arm_length_ratio * Mathf.Sin(a*Mathf.Deg2Rad);//arm_length_ratio - переменная длина руки
 		float sum_angles = Mathf.Asin(part1) * Mathf.Rad2Deg;
 		float asin_angle = 180 - sum_angles - a;
 

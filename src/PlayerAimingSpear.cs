@@ -16,7 +16,7 @@ public class PlayerAimingSpear : MonoBehaviour {
     private Vector2 previous_fingerVector;
     private Vector2 vDistance;
     private Vector2 force;
-    private float k;
+    private float arm_length_ratio;
 
     public GameObject arrow;
 
@@ -32,8 +32,8 @@ public class PlayerAimingSpear : MonoBehaviour {
     private float power;
     private float distance;
     private float offset;
-    private float D;
-    private float deg;
+    private float bow_angle_sin;
+    private float bow_angle;
     private float required_angle;
 
     public Animator anim;

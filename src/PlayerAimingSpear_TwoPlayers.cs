@@ -16,7 +16,7 @@ public class PlayerAimingSpear_TwoPlayers : MonoBehaviour {
 	Vector2 previous_fingerVector;
 	Vector2 vDistance;
 	Vector2 force;
-	float k;
+	float arm_length_ratio;
 
 	public GameObject arrow;
 	public GameObject spear;
@@ -29,8 +29,8 @@ public class PlayerAimingSpear_TwoPlayers : MonoBehaviour {
 	float distance;
 	float offset;
 	
-	float D;
-	float deg;
+	float bow_angle_sin;
+	float bow_angle;
 	float required_angle;
 
 	public Animator anim;

@@ -34,7 +34,7 @@ public class PlayerWeaponController_TwoPlayers : MonoBehaviour
     public bool is_frozen = false;
 
 
-    private Vector3 screen;
+    private Vector3 touch_pos;
 
 
     void Awake()

@@ -20,7 +20,7 @@ public class TutoriaPlayerAiming : MonoBehaviour
     public SpriteRenderer R_arm_spr_rnd;
     public LineRenderer bowstring;
 
-    private float k;
+    private float arm_length_ratio;
 
     public GameObject arrow;
     public GameObject[] bullets;
@@ -34,8 +34,8 @@ public class TutoriaPlayerAiming : MonoBehaviour
     private float power;
     private float distance;
     private float offset;
-    private float D;
-    private float deg;
+    private float bow_angle_sin;
+    private float bow_angle;
     private float required_angle;
 
     public AudioClip[] lunching_arrow_sound;
@@ -50,7 +50,7 @@ public class TutoriaPlayerAiming : MonoBehaviour
 
         float d1 = Mathf.Abs(R_arm.transform.position.x - L_arm.transform.position.x);
         float d2 = Mathf.Abs(L_arm.transform.position.x - bow_point.transform.position.x);
-        k = (d1 / d2);
+        arm_length_ratio = (d1 / d2);
     }
 
     void Update()
@@ -213,14 +213,14 @@ public class TutoriaPlayerAiming : MonoBehaviour
 
         //rotate hands
         R_arm.rotation = Quaternion.AngleAxis(angle + 90f, Vector3.forward);
-        D = k * Mathf.Sin((angle) * Mathf.Deg2Rad);  
-        deg = Mathf.Asin(D) * Mathf.Rad2Deg;
-        required_angle = 180 - deg - angle;
+        bow_angle_sin = arm_length_ratio * Mathf.Sin((angle) * Mathf.Deg2Rad);  
+        bow_angle = Mathf.Asin(bow_angle_sin) * Mathf.Rad2Deg;
+        required_angle = 180 - bow_angle - angle;
         required_angle = required_angle + 90f;
 
         //rotate
         L_arm.rotation = Quaternion.AngleAxis(-required_angle, Vector3.forward);
-        bow.localRotation = Quaternion.Euler(new Vector3(0, 0, -(90 + deg)));
+        bow.localRotation = Quaternion.Euler(new Vector3(0, 0, -(90 + bow_angle)));
 
         //VectorMaths
         directionVector = new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad));
