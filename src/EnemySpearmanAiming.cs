@@ -113,8 +113,7 @@ public class EnemySpearmanAiming : MonoBehaviour
         Vector2 dirVec = new Vector2(spearmanPosX - targetPosX, spearmanPosY - targetPosY);
         dirVec.Normalize();
 
-        // 57.29578 converts radians to degrees.
-        float base_angle = Mathf.Asin(dirVec.y) * 57.29578f;
+        float base_angle = Mathf.Asin(dirVec.y) * Mathf.Rad2Deg;
 
         // The angle is drawn below base_angle: with base_angle 30 the range is -60 to 15, or -60
         // to 25 until the first enemy has caused two deaths.

@@ -79,9 +79,9 @@ public class PlayerAimingSpear_0 : MonoBehaviour
 	/// <param name="pos2">Position of your finger right now</param>
 	private void Rotating(Vector2 pos2)
 	{
-		angle = Mathf.Atan2 (fingerVector.y, fingerVector.x) * 57.29578f;//Определяем угол наклона
+		angle = Mathf.Atan2 (fingerVector.y, fingerVector.x) * Mathf.Rad2Deg;//Определяем угол наклона
 
-		angle = Mathf.Atan2 (fingerVector.y, fingerVector.x) * 57.29578f;//Определяем угол наклона
+		angle = Mathf.Atan2 (fingerVector.y, fingerVector.x) * Mathf.Rad2Deg;//Определяем угол наклона
 
 		angle = (angle > 65f) ? 65f : (angle < -60f) ? -60f : angle;
 

@@ -206,7 +206,7 @@ public class PlayerBowShooting_0 : MonoBehaviour {
 	private void Rotating()
 	{
 		
-		angle = Mathf.Atan2 (fingerVector.y, fingerVector.x) * 57.29578f;//Определяем угол наклона
+		angle = Mathf.Atan2 (fingerVector.y, fingerVector.x) * Mathf.Rad2Deg;//Определяем угол наклона
 
 		if (angle > 65) 
 		{

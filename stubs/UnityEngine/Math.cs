@@ -239,7 +239,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Deg2Rad = (float)Math.PI / 180f;
-        public const float Rad2Deg = 180f / (float)Math.PI;
+        public const float Rad2Deg = 1f / Deg2Rad;
 
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int i) { return Math.Abs(i); }
