@@ -30,7 +30,7 @@ public class EnemySpawner : MonoBehaviour
     private int spawned_enemy_count;
     private bool we_can_spawn_swordsmans = false;
 
-    private int test;
+    private int swordsmans_spawn_start_value;
     private int archers_count = 0;
     private int mages_count = 0;
 
@@ -53,7 +53,7 @@ public class EnemySpawner : MonoBehaviour
     void Start()
     {
         SpawnPosition.Init();
-        test = Random.Range(11, 20);
+        swordsmans_spawn_start_value = Random.Range(11, 20);
         mages_spawn_start_value = Random.Range(30, 40);
 
         two_enemies_spawn_start_value = Random.Range(5, 10);
@@ -121,7 +121,7 @@ public class EnemySpawner : MonoBehaviour
         }
         spawned_enemy_count++;
 
-        if (spawned_enemy_count >= test && !we_can_spawn_swordsmans)
+        if (spawned_enemy_count >= swordsmans_spawn_start_value && !we_can_spawn_swordsmans)
         {
             we_can_spawn_swordsmans = true;
             StartSpawnSwordsmans();

@@ -78,7 +78,7 @@ public class SingleGameEnemiesTests : GameTest
             if (spawned == two)
                 Assert.Equal(2, Count("archer") - before);
             if (!swordsmen && Count("swordsman") > 0)
-                Assert.True(Get("spawned_enemy_count") > Get("test"));
+                Assert.True(Get("spawned_enemy_count") > Get("swordsmans_spawn_start_value"));
         }
         Assert.True(Count("swordsman") > 0);
         Assert.True(Get("spawned_enemy_count") > Get("mages_spawn_start_value"));
