@@ -67,8 +67,8 @@ public class EnemyAimingD : MonoBehaviour
 
         float x0 = target.position.x;
         float y0 = target.position.y;
-        float x = base.transform.position.x;
-        float y = base.transform.position.y;
+        float x = transform.position.x;
+        float y = transform.position.y;
 
         Vector2 directionToTransform = new Vector2(x - x0, y - y0);
         directionToTransform.Normalize();
@@ -132,14 +132,14 @@ public class EnemyAimingD : MonoBehaviour
         R_arm.rotation = Quaternion.AngleAxis(current_angle - 90, Vector3.forward);
 
 
-        float den = arm_length_ratio * Mathf.Sin(current_angle * Mathf.Deg2Rad);
-        float b = Mathf.Asin(den) * Mathf.Rad2Deg;  // arcsin
+        float bow_angle_sin = arm_length_ratio * Mathf.Sin(current_angle * Mathf.Deg2Rad);
+        float bow_angle = Mathf.Asin(bow_angle_sin) * Mathf.Rad2Deg;  // arcsin
 
-        float c = 180 - b - current_angle;
+        float required_angle = 180 - bow_angle - current_angle;
 
-        c -= 90;
+        required_angle -= 90;
 
-        L_arm.rotation = Quaternion.AngleAxis(-c, Vector3.forward);
+        L_arm.rotation = Quaternion.AngleAxis(-required_angle, Vector3.forward);
 
         offset = R_arm.InverseTransformPoint(bow_point.position).y + 1.607f;
 
@@ -156,7 +156,7 @@ public class EnemyAimingD : MonoBehaviour
             R_arm_spr_rnd.enabled = true;
         }
 
-        bow.localRotation = Quaternion.Euler(new Vector3(0, 0, -(90 + b)));
+        bow.localRotation = Quaternion.Euler(new Vector3(0, 0, -(90 + bow_angle)));
 
         bowstring.SetPosition(1, new Vector3(-0.4f + (current_distance / 4), 0.1f, 0));
     }

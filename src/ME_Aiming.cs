@@ -141,15 +141,15 @@ public class ME_Aiming : MonoBehaviour
 			a -= -90;
 		else a -= 90;
 
-		float part1 = arm_length_ratio * Mathf.Sin(a*Mathf.Deg2Rad);//arm_length_ratio - переменная длина руки
-		float sum_angles = Mathf.Asin(part1) * Mathf.Rad2Deg;
-		float asin_angle = 180 - sum_angles - a;
+		float bow_angle_sin = arm_length_ratio * Mathf.Sin(a*Mathf.Deg2Rad);//arm_length_ratio - переменная длина руки
+		float bow_angle = Mathf.Asin(bow_angle_sin) * Mathf.Rad2Deg;
+		float required_angle = 180 - bow_angle - a;
 
 		if(!is_left_enemy)
-			asin_angle -= 90;
-		else asin_angle += 90;
+			required_angle -= 90;
+		else required_angle += 90;
 
-		L_arm.rotation = Quaternion.AngleAxis(-asin_angle,Vector3.forward);
+		L_arm.rotation = Quaternion.AngleAxis(-required_angle,Vector3.forward);
 
 		offset = R_arm.InverseTransformPoint(bow_point.position).y +1.607f;
 
@@ -168,7 +168,7 @@ public class ME_Aiming : MonoBehaviour
 		}
 
 
-		bow.localRotation = Quaternion.Euler(new Vector3(0,0,-(90+sum_angles)));
+		bow.localRotation = Quaternion.Euler(new Vector3(0,0,-(90+bow_angle)));
 
 		if(!is_left_enemy)
 			bowstring.SetPosition(1,new Vector3((-0.4f) + d/4,0.1f,0));
